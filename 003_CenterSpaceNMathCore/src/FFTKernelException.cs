@@ -43,7 +43,7 @@ namespace CenterSpace.NMath.Core
             int length, FFTPrecision precision, FFTDomain domain) :
             base(String.Format("{0} \n Error code:{1} \n " +
             "Dimension: {2} Length: {3} Precision: {4} Domain: {5} Forward",
-                s, errorcode, dimension, precision, length, domain))
+                s, errorcode, dimension, length, precision, domain))
         {}
     }
 }
