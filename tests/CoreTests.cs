@@ -83,10 +83,31 @@ namespace NMath.Tests
         [Fact]
         public void FFTKernelExceptionMessageNamesItsSettings()
         {
-            var e = new FFTKernelException("fail", 7, 2, 64, FFTPrecision.DOUBLE, FFTDomain.COMPLEX);
+            var e = new FFTKernelException("fail", 7, 2, 64, FFTPrecision.Double, FFTDomain.Complex);
             Assert.Contains("Error code:7", e.Message);
-            Assert.Contains("Dimension: 2 Length: 64 Precision: DOUBLE Domain: COMPLEX", e.Message);
+            Assert.Contains("Dimension: 2 Length: 64 Precision: Double Domain: Complex", e.Message);
             Assert.IsAssignableFrom<NMathException>(e);
+        }
+
+        [Fact]
+        public void MatrixIsAStridedColumnMajorView()
+        {
+            var data = new double[] { 0, 1, 2, 3, 4, 5, 6, 7, 8, 9 };
+            var compact = new DoubleMatrix(data, 2, 3, 1, 1, 2);
+            Assert.True(compact.IsCompactStride);
+            Assert.Equal(6, compact[1, 2]);
+            Assert.Equal(1, compact.DataBlock[0]);
+            compact[0, 1] = 30;
+            Assert.Equal(30, data[3]);
+
+            var rowMajor = new DoubleMatrix(data, 2, 3, 0, 3, 1);
+            Assert.False(rowMajor.IsCompactStride);
+            Assert.Equal(5, rowMajor[1, 2]);
+            Assert.False(new FloatMatrix(new float[12], 2, 3, 0, 1, 4).IsCompactStride);
+            Assert.True(new FloatComplexMatrix(2, 3).IsCompactStride);
+            var z = new DoubleComplexMatrix(3, 2);
+            z[2, 1] = new DoubleComplex(1, 2);
+            Assert.Equal(new DoubleComplex(1, 2), z.DataBlock[5]);
         }
     }
 }

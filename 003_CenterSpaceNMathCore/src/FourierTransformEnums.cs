@@ -11,10 +11,10 @@ namespace CenterSpace.NMath.Core
     /// <summary>
     /// Enum specifying the domain of the transform input: real or complex.
     /// </summary>
-    public enum FFTDomain { REAL, COMPLEX };
+    public enum FFTDomain { Real, Complex };
 
     /// <summary>
     /// Enum specifying the floating point precision of the transform.
     /// </summary>
-    public enum FFTPrecision { FLOAT, DOUBLE };
+    public enum FFTPrecision { Single, Double };
 }
