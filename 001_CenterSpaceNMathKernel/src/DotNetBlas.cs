@@ -1388,29 +1388,6 @@ namespace CenterSpace.NMath.Kernel
       }
     }
 
-    public void Multiply(
-      int n,
-      double s,
-      DoubleDataBlock x, int incx,
-      DoubleDataBlock y, int incy
-      )
-    {
-      int startX = AdjustVectorOffset(n, incx, x.Offset);
-      int startY = AdjustVectorOffset(n, incy, y.Offset);
-
-      unsafe
-      {
-        fixed( double* pXData = &x.Data[startX],
-          pYData = &y.Data[startY] )
-        {
-          // Copies first and then scales the copy in y, so x is left unchanged. The two calls must
-          // stay in this order.
-          dcopy_( &n, pXData, &incx, pYData, &incy );
-          dscal_( &n, &s, pYData, &incy );
-        }
-      }
-    }
-
     unsafe public double Sum( int n, DoubleDataBlock x, int stride )
     {
       fixed( double* pdX = &x.Data[x.Offset] )
