@@ -155,7 +155,7 @@ namespace NMath.Tests
             blas.SafeDivide(2, new double[] { 1, 6 }, new double[] { 0, 3 }, c);
             Assert.Equal(1e9, c[0], 6);
             Assert.Equal(2, c[1]);
-            Assert.Throws<ArgumentException>(() => blas.SafeDivide(3, new double[3], new double[2], new double[3]));
+            Assert.Throws<ArgumentException>(() => { blas.SafeDivide(3, new double[3], new double[2], new double[3]); });
         }
 
         static double[] Flatten(DoubleMatrix m)
