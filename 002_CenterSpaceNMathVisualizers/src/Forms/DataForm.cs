@@ -56,7 +56,7 @@ namespace CenterSpace.NMath.Visualizers.Forms
     {
       // E.g. a precision of 2 gives the format "F2", showing 3.14159 as "3.14".
       string format = String.Format( "F{0}", numericUpDown1.Value );
-      DataGridViewCellStyle style = new DataGridViewCellStyle();
+      DataGridViewCellStyle style = new DataGridViewCellStyle( dataGrid.DefaultCellStyle );
       style.Format = format;
       dataGrid.DefaultCellStyle = style;
     }
