@@ -36,6 +36,16 @@ namespace CenterSpace.NMath.Core
     /// </summary>
     public interface IFFTKernel
     {
+        /// <summary>
+        /// Runs the manager's transform in place on data (an array of the element type the
+        /// manager's precision and domain call for).
+        /// </summary>
+        void Transform(IFFTManager manager, FFTDirection direction, Array data);
+
+        /// <summary>
+        /// Runs the manager's transform from input into output.
+        /// </summary>
+        void Transform(IFFTManager manager, FFTDirection direction, Array input, Array output);
     }
 
     /// <summary>

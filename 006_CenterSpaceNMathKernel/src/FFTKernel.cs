@@ -1,6 +1,8 @@
 using System;
 using CenterSpace.NMath.Core;
 using Codes;
+using CenterSpace.NMath.Kernel.NMathNative;
+using System.Runtime.InteropServices;
 
 namespace CenterSpace.NMath.Kernel
 {
@@ -17,18 +19,58 @@ namespace CenterSpace.NMath.Kernel
       }
 
       /// <summary>
+      /// Runs the manager's transform in place on data, forward or backward.
+      /// </summary>
+      public unsafe void Transform( IFFTManager manager, FFTDirection direction, Array data )
+      {
+         GCHandle pin = GCHandle.Alloc( data, GCHandleType.Pinned );
+         try
+         {
+            void* p = (void*)pin.AddrOfPinnedObject();
+            HandleError( direction == FFTDirection.FORWARD ?
+               ExecutePlan( manager.DescriptorHandle, p ) :
+               ExecutePlanInverse( manager.DescriptorHandle, p ), manager );
+         }
+         finally
+         {
+            pin.Free();
+         }
+      }
+
+      /// <summary>
+      /// Runs the manager's transform from input into output, forward or backward.
+      /// </summary>
+      public unsafe void Transform( IFFTManager manager, FFTDirection direction, Array input, Array output )
+      {
+         GCHandle pinIn = GCHandle.Alloc( input, GCHandleType.Pinned );
+         GCHandle pinOut = GCHandle.Alloc( output, GCHandleType.Pinned );
+         try
+         {
+            void* i = (void*)pinIn.AddrOfPinnedObject(), o = (void*)pinOut.AddrOfPinnedObject();
+            HandleError( direction == FFTDirection.FORWARD ?
+               ExecutePlan( manager.DescriptorHandle, i, o ) :
+               ExecutePlanInverse( manager.DescriptorHandle, i, o ), manager );
+         }
+         finally
+         {
+            pinIn.Free();
+            pinOut.Free();
+         }
+      }
+
+      /// <summary>
       /// Maps a native status code to either a normal return or an FFTKernelException carrying the
       /// plan's dimension, length, precision and domain.
       /// </summary>
       private static void HandleError( long code, IFFTManager manager )
       {
          // Level0 codes are treated as success, so the caller simply continues.
-         if ( NativeFftApi.IsErrorClass( code, LevelCode.Level0 ) )
+         if ( NativeFftApi.DftiErrorClass( code, LevelCode.Level0 ) )
          {
             return;
          }
 
-         if ( NativeFftApi.IsErrorClass( code, LevelCode.Level1 ) )
+         if ( NativeFftApi.DftiErrorClass( code, LevelCode.Level1 ) )
          {
             throw new FFTKernelException(
                ErrorMessages.Get( 227 ),
@@ -54,13 +96,13 @@ namespace CenterSpace.NMath.Kernel
          ResultCode forwardDomain, ResultCode inverseDomain,
          int length, int dimension )
       {
-         return NativeFftApi.CreatePlan( ref plan, forwardDomain, inverseDomain,
-            length, dimension );
+         return NativeFftApi.DftiCreateDescriptor( ref plan, forwardDomain, inverseDomain,
+            dimension, length );
       }
 
       private static long SetPlan( IntPtr plan )
       {
-         return NativeFftApi.CommitPlan( plan );
+         return NativeFftApi.DftiCommitDescriptor( plan );
       }
 
       /// <summary>
@@ -69,7 +111,7 @@ namespace CenterSpace.NMath.Kernel
       /// </summary>
       private static long DestroyPlan( IntPtr plan )
       {
-         return NativeFftApi.FreePlan( ref plan );
+         return NativeFftApi.DftiFreeDescriptor( ref plan );
       }
 
       /// <summary>
@@ -78,10 +120,10 @@ namespace CenterSpace.NMath.Kernel
       /// </summary>
       private static long ConfigurePlan( IntPtr plan, int inverseValue, int forwardValue )
       {
-         NativeFftApi.SetValue( plan, StateCode.State7, forwardValue );
-         NativeFftApi.SetValue( plan, StateCode.State14, inverseValue );
-         NativeFftApi.SetValue( plan, StateCode.State21, ResultCode.Result55 );
-         return NativeFftApi.CommitPlan( plan );
+         NativeFftApi.DftiSetValue( plan, StateCode.State7, forwardValue );
+         NativeFftApi.DftiSetValue( plan, StateCode.State14, inverseValue );
+         NativeFftApi.DftiSetValue( plan, StateCode.State21, ResultCode.Result55 );
+         return NativeFftApi.DftiCommitDescriptor( plan );
       }
 
       /// <summary>
@@ -90,10 +132,10 @@ namespace CenterSpace.NMath.Kernel
       /// </summary>
       private static long ResetPlanConfiguration( IntPtr plan )
       {
-         NativeFftApi.SetValue( plan, StateCode.State7, 1 );
-         NativeFftApi.SetValue( plan, StateCode.State14, 0 );
-         NativeFftApi.SetValue( plan, StateCode.State21, ResultCode.Result54 );
-         return NativeFftApi.CommitPlan( plan );
+         NativeFftApi.DftiSetValue( plan, StateCode.State7, 1 );
+         NativeFftApi.DftiSetValue( plan, StateCode.State14, 0 );
+         NativeFftApi.DftiSetValue( plan, StateCode.State21, ResultCode.Result54 );
+         return NativeFftApi.DftiCommitDescriptor( plan );
       }
 
       /// <summary>
@@ -107,7 +149,7 @@ namespace CenterSpace.NMath.Kernel
             SetPlanInPlace( plan );
          }
 
-         return NativeFftApi.ComputeForward( plan, data );
+         return NativeFftApi.DftiComputeForward( plan, data );
       }
 
       private static unsafe long ExecutePlan( IntPtr plan, void* inData, void* outData )
@@ -117,7 +159,7 @@ namespace CenterSpace.NMath.Kernel
             SetPlanOutOfPlace( plan );
          }
 
-         return NativeFftApi.ComputeForward( plan, inData, outData );
+         return NativeFftApi.DftiComputeForward( plan, inData, outData );
       }
 
       private static unsafe long ExecutePlanInverse( IntPtr plan, void* data )
@@ -127,7 +169,7 @@ namespace CenterSpace.NMath.Kernel
             SetPlanInPlace( plan );
          }
 
-         return NativeFftApi.ComputeBackward( plan, data );
+         return NativeFftApi.DftiComputeBackward( plan, data );
       }
 
       private static unsafe long ExecutePlanInverse( IntPtr plan, void* inData, void* outData )
@@ -137,7 +179,7 @@ namespace CenterSpace.NMath.Kernel
             SetPlanOutOfPlace( plan );
          }
 
-         return NativeFftApi.ComputeBackward( plan, inData, outData );
+         return NativeFftApi.DftiComputeBackward( plan, inData, outData );
       }
 
       /// <summary>
@@ -147,7 +189,7 @@ namespace CenterSpace.NMath.Kernel
       private static bool IsPlanInPlace( IntPtr plan )
       {
          ResultCode placement = 0;
-         NativeFftApi.GetValue( plan, StateCode.State11, ref placement );
+         NativeFftApi.DftiGetValue( plan, StateCode.State11, ref placement );
 
          if ( placement == ResultCode.Result43 )
          {
@@ -159,14 +201,14 @@ namespace CenterSpace.NMath.Kernel
 
       private static void SetPlanInPlace( IntPtr plan )
       {
-         NativeFftApi.SetValue( plan, StateCode.State11, ResultCode.Result43 );
-         NativeFftApi.CommitPlan( plan );
+         NativeFftApi.DftiSetValue( plan, StateCode.State11, ResultCode.Result43 );
+         NativeFftApi.DftiCommitDescriptor( plan );
       }
 
       private static void SetPlanOutOfPlace( IntPtr plan )
       {
-         NativeFftApi.SetValue( plan, StateCode.State11, ResultCode.Result44 );
-         NativeFftApi.CommitPlan( plan );
+         NativeFftApi.DftiSetValue( plan, StateCode.State11, ResultCode.Result44 );
+         NativeFftApi.DftiCommitDescriptor( plan );
       }
    }
 }
