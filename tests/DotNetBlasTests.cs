@@ -158,6 +158,18 @@ namespace NMath.Tests
             Assert.Throws<ArgumentException>(() => { blas.SafeDivide(3, new double[3], new double[2], new double[3]); });
         }
 
+        [Fact]
+        public void SolveSymPdReportsTheFactorizationInfo()
+        {
+            var blas = new CenterSpace.NMath.Kernel.DotNetBlas();
+            var b = D(1, 2);
+            Assert.Equal(0, blas.SolveSymPd('U', 2, 1, D(4, 1, 1, 3), 2, b, 2));
+            Assert.Equal(1 / 11.0, b[0], 12);
+            Assert.Equal(7 / 11.0, b[1], 12);
+            // Not positive definite: the second leading minor fails.
+            Assert.Equal(2, blas.SolveSymPd('U', 2, 1, D(1, 2, 2, 1), 2, D(1, 1), 2));
+        }
+
         static double[] Flatten(DoubleMatrix m)
         {
             var r = new List<double>();
