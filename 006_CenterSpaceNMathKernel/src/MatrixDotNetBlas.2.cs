@@ -945,10 +945,10 @@ namespace CenterSpace.NMath.Kernel
                   {
                     fixed (double* _rwork = &rwork[0])
                     {
-                      SingleExpertSolve(&balance, &jobvl, &jobvr, &sense,
+                      zgeevx(&balance, &jobvl, &jobvr, &sense,
                                         &n, _a, &lda, _w, _vl, &ldvl, _vr,
                                         &ldvr, &ilo, &ihi, _rwork, &abnrm,
-                                        _rconde, _rcondv, _work, &geevInfo);
+                                        _rconde, _rcondv, _work, &length, &geevInfo);
 
                       // A negative status names the bad argument and passes through unchanged,
                       // before any compaction of w is done.

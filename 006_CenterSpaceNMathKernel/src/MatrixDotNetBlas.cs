@@ -1043,7 +1043,7 @@ namespace CenterSpace.NMath.Kernel
                       fixed ( double* pwork = &work[0] )
                         fixed ( double* pscale = &scale[0] )
                           fixed ( int* piwork = &iwork[0] )
-                            SingleExpertSolve( &balance, &jobvl, &jobvr, &sense,
+                            dgeevx_( &balance, &jobvl, &jobvr, &sense,
                               &n, pa, &lda,
                               pwr, pwi,
                               pvl, &ldvl, pvr, &ldvr, 
@@ -1093,7 +1093,7 @@ namespace CenterSpace.NMath.Kernel
               fixed ( double* pwork = &work[0] )
                 fixed ( int* pifail = &ifail[0] )
                   fixed ( int* piwork = &iwork[0] )
-                    SingleGeneralizedSvdDriver( &jobz, &range, &UPLO, &n, pap, &vl, &vu, &il, &iu, 
+                    dspevx_( &jobz, &range, &UPLO, &n, pap, &vl, &vu, &il, &iu, 
                       &abstol, &m, pw, pz, &ldz, 
                       pwork, piwork, pifail, &rc );
       }
