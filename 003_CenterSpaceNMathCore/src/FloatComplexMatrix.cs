@@ -3,54 +3,27 @@ using System;
 namespace CenterSpace.NMath.Core
 {
     /// <summary>
-    /// Column-major matrix of <see cref="FloatComplex"/> values, a view over a data array: element
-    /// [row, col] is at offset + row * RowStride + col * ColStride.
+    /// Column-major matrix of <see cref="FloatComplex"/> values over a shared data array.
     /// </summary>
     [Serializable]
-    public class FloatComplexMatrix
+    public class FloatComplexMatrix : ColumnMajorMatrix<FloatComplex>
     {
-        private FloatComplex[] data;
-        private int offset, rows, cols, rowStride, colStride;
-
         /// <summary>
         /// A compact zero matrix of the given size.
         /// </summary>
-        public FloatComplexMatrix(int rows, int cols) : this(new FloatComplex[rows * cols], rows, cols, 0, 1, rows)
+        public FloatComplexMatrix(int rows, int cols) : base(new FloatComplex[rows * cols], rows, cols, 0, 1, rows)
         { }
 
         /// <summary>
         /// A view over <paramref name="data"/>, shared and not copied.
         /// </summary>
         public FloatComplexMatrix(FloatComplex[] data, int rows, int cols, int offset, int rowStride, int colStride)
-        {
-            this.data = data;
-            this.rows = rows;
-            this.cols = cols;
-            this.offset = offset;
-            this.rowStride = rowStride;
-            this.colStride = colStride;
-        }
-
-        public int Rows { get { return rows; } }
-        public int Cols { get { return cols; } }
-        public int RowStride { get { return rowStride; } }
-        public int ColStride { get { return colStride; } }
+            : base(data, rows, cols, offset, rowStride, colStride)
+        { }
 
         /// <summary>
         /// The elements, starting at this matrix's first element.
         /// </summary>
         public FloatComplexDataBlock DataBlock { get { return new FloatComplexDataBlock(data, offset); } }
-
-        /// <summary>
-        /// True when the elements lie in plain column-major order: row stride 1 and column stride
-        /// equal to the number of rows.
-        /// </summary>
-        public bool IsCompactStride { get { return rowStride == 1 && colStride == rows; } }
-
-        public FloatComplex this[int row, int col]
-        {
-            get { return data[offset + row * rowStride + col * colStride]; }
-            set { data[offset + row * rowStride + col * colStride] = value; }
-        }
     }
 }
