@@ -162,7 +162,6 @@ public partial class DotNetBlas {
       DoubleDataBlock a, int aRowStride, int aColStride,
       DoubleDataBlock b, int bRowStride, int bColStride,
       DoubleDataBlock c, int cRowStride, int cColStride ) {
-    bool conjA = transa == 'C' || transa == 'c', conjB = transb == 'C' || transb == 'c';
     bool plainA = transa == 'N' || transa == 'n', plainB = transb == 'N' || transb == 'n';
     int ra = plainA ? aRowStride : aColStride, ca = plainA ? aColStride : aRowStride;
     int rb = plainB ? bRowStride : bColStride, cb = plainB ? bColStride : bRowStride;
@@ -182,7 +181,6 @@ public partial class DotNetBlas {
       FloatDataBlock a, int aRowStride, int aColStride,
       FloatDataBlock b, int bRowStride, int bColStride,
       FloatDataBlock c, int cRowStride, int cColStride ) {
-    bool conjA = transa == 'C' || transa == 'c', conjB = transb == 'C' || transb == 'c';
     bool plainA = transa == 'N' || transa == 'n', plainB = transb == 'N' || transb == 'n';
     int ra = plainA ? aRowStride : aColStride, ca = plainA ? aColStride : aRowStride;
     int rb = plainB ? bRowStride : bColStride, cb = plainB ? bColStride : bRowStride;
