@@ -27,6 +27,10 @@ namespace NMath.Tests
             Assert.Equal(3, (int)blas.amin(4, x, 1));
             // Stride 2 sees 1 and 3 only.
             Assert.Equal(1, (int)blas.amax(2, x, 2));
+            // A negative stride gives no index, for amin as for amax.
+            var back = new DoubleDataBlock(new double[] { 1, -7, 3, 0.5 }, 2);
+            Assert.Equal(-1, (int)blas.amax(2, back, -2));
+            Assert.Equal(-1, (int)blas.amin(2, back, -2));
             Assert.Equal(11.5, (double)blas.asum(4, x, 1));
             Assert.Equal(1 * 2 + 3 * 4.0, (double)blas.dot(2, x, 2, D(2, 4), 1));
             Assert.Equal(-2.5, (double)blas.Sum(4, x, 1));

@@ -233,6 +233,16 @@ namespace NMath.Tests
             }
         }
 
+        [Fact]
+        public void BadArgumentComesBackAsNegativeInfo()
+        {
+            // lda = 1 < m = 2 is the QR's 4th argument, found by the stand-in's workspace query.
+            Assert.Equal(-4, mk.QRDecomp(2, 2, Block("DoubleComplex", 3, 4, 1, 2), 1, Block("DoubleComplex", 0, 0)));
+            // Balance 'Q' is the general eigen driver's 1st argument, found by LAPACK itself.
+            dynamic d = Block("double", 0, 0);
+            Assert.Equal(-1, mk.GeneralEigDecomp('Q', 'N', 'N', 'N', 2, Block("double", 2, 0, 1, 3), 2, d, d, Block("double", 0), 1, Block("double", 0), 1, d, d));
+        }
+
         [Theory]
         [InlineData("FloatComplex")]
         [InlineData("DoubleComplex")]

@@ -2,7 +2,8 @@
  * Stand-in's LAPACK entry points that supply their own workspace. The kernels call these complex
  * (and generalized SVD) drivers without the work arrays the LAPACK routines take, so each of them
  * allocates what is missing, sized by LAPACK's own workspace query where the routine has one, and
- * hands on to Debian's liblapack. Prefix c: single complex, z: double complex, s: single real.
+ * hands on to Debian's liblapack; a query that finds a bad argument returns its info at once.
+ * Prefix c: single complex, z: double complex, s: single real.
  */
 #include <complex.h>
 #include <stdlib.h>
@@ -34,24 +35,31 @@ void zggsvd3_(), zhpevx_(), zgeevx_();
 #define QUERIED(P, T, R)                                                                             \
     void P##geqrf(int *m, int *n, T *a, int *lda, T *tau, int *info)                                \
     {                                                                                               \
-        T q; int l = -1; P##geqrf_(m, n, a, lda, tau, &q, &l, info); l = (int)creal(q);           \
+        T q; int l = -1; P##geqrf_(m, n, a, lda, tau, &q, &l, info);                                \
+        if (*info < 0) return;                                                                      \
+        l = (int)creal(q);                                                                          \
         ALLOC(T, w, l) P##geqrf_(m, n, a, lda, tau, w, &l, info); free(w);                          \
     }                                                                                               \
     void P##unmqr(char *side, char *trans, int *m, int *n, int *k, T *a, int *lda, T *tau, T *c,    \
                   int *ldc, int *info)                                                              \
     {                                                                                               \
         T q; int l = -1; P##unmqr_(side, trans, m, n, k, a, lda, tau, c, ldc, &q, &l, info);       \
+        if (*info < 0) return;                                                                      \
         l = (int)creal(q);                                                                          \
         ALLOC(T, w, l) P##unmqr_(side, trans, m, n, k, a, lda, tau, c, ldc, w, &l, info); free(w);  \
     }                                                                                               \
     void P##ungqr(int *m, int *n, int *k, T *a, int *lda, T *tau, int *info)                        \
     {                                                                                               \
-        T q; int l = -1; P##ungqr_(m, n, k, a, lda, tau, &q, &l, info); l = (int)creal(q);         \
+        T q; int l = -1; P##ungqr_(m, n, k, a, lda, tau, &q, &l, info);                             \
+        if (*info < 0) return;                                                                      \
+        l = (int)creal(q);                                                                          \
         ALLOC(T, w, l) P##ungqr_(m, n, k, a, lda, tau, w, &l, info); free(w);                       \
     }                                                                                               \
     void P##geqp3(int *m, int *n, T *a, int *lda, int *jpvt, T *tau, R *rwork, int *info)           \
     {                                                                                               \
-        T q; int l = -1; P##geqp3_(m, n, a, lda, jpvt, tau, &q, &l, rwork, info); l = (int)creal(q); \
+        T q; int l = -1; P##geqp3_(m, n, a, lda, jpvt, tau, &q, &l, rwork, info);                   \
+        if (*info < 0) return;                                                                      \
+        l = (int)creal(q);                                                                          \
         ALLOC(T, w, l) P##geqp3_(m, n, a, lda, jpvt, tau, w, &l, rwork, info); free(w);             \
     }                                                                                               \
     void P##gesdd(char *jobz, int *m, int *n, T *a, int *lda, R *s, T *u, int *ldu, T *vt,          \
@@ -59,6 +67,7 @@ void zggsvd3_(), zhpevx_(), zgeevx_();
     {                                                                                               \
         T q; int l = -1;                                                                            \
         P##gesdd_(jobz, m, n, a, lda, s, u, ldu, vt, ldvt, &q, &l, rwork, iwork, info);             \
+        if (*info < 0) return;                                                                      \
         l = (int)creal(q);                                                                          \
         ALLOC(T, w, l) P##gesdd_(jobz, m, n, a, lda, s, u, ldu, vt, ldvt, w, &l, rwork, iwork, info); free(w); \
     }                                                                                               \
@@ -71,6 +80,7 @@ void zggsvd3_(), zhpevx_(), zgeevx_();
         ALLOC(int, iw, *n)                                                                          \
         P##ggsvd3_(ju, jv, jq, m, n, p, k, l, a, lda, b, ldb, alpha, beta, u, ldu, v, ldv, q, ldq,  \
                    &o, &lw, rwork, iw, info);                                                       \
+        if (*info < 0) { free(iw); return; }                                                        \
         lw = (int)creal(o);                                                                         \
         T *w = malloc(sizeof(T) * (lw > 1 ? lw : 1));                                               \
         if (w) P##ggsvd3_(ju, jv, jq, m, n, p, k, l, a, lda, b, ldb, alpha, beta, u, ldu, v, ldv,   \
@@ -109,6 +119,7 @@ void zgeevx(char *balanc, char *jobvl, char *jobvr, char *sense, int *n, void *a
     ALLOC(double, rwork, 2 * *n)
     zgeevx_(balanc, jobvl, jobvr, sense, n, a, lda, w, vl, ldvl, vr, ldvr, ilo, ihi, scale, abnrm,
             rconde, rcondv, &q, &l, rwork, info);
+    if (*info < 0) { free(rwork); return; }
     l = (int)creal(q);
     double complex *wk = malloc(sizeof *wk * (l > 1 ? l : 1));
     if (wk) zgeevx_(balanc, jobvl, jobvr, sense, n, a, lda, w, vl, ldvl, vr, ldvr, ilo, ihi, scale,
@@ -125,6 +136,7 @@ void sggsvd(char *ju, char *jv, char *jq, int *m, int *n, int *p, int *k, int *l
     float o; int lw = -1;
     ALLOC(int, iw, *n)
     sggsvd3_(ju, jv, jq, m, n, p, k, l, a, lda, b, ldb, alpha, beta, u, ldu, v, ldv, q, ldq, &o, &lw, iw, info);
+    if (*info < 0) { free(iw); return; }
     lw = (int)o;
     float *w = malloc(sizeof(float) * (lw > 1 ? lw : 1));
     if (w) sggsvd3_(ju, jv, jq, m, n, p, k, l, a, lda, b, ldb, alpha, beta, u, ldu, v, ldv, q, ldq, w, &lw, iw, info);

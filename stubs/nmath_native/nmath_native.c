@@ -7,6 +7,7 @@
 #include <complex.h>
 #include <math.h>
 #include <stdint.h>
+#include <stdio.h>
 #include <stdlib.h>
 
 typedef float complex fcomplex;
@@ -14,6 +15,12 @@ typedef double complex dcomplex;
 
 /* Nothing is buffered here. */
 void MKL_FreeBuffers(void) {}
+
+/* LAPACK's and BLAS's error handler, which Debian's liblapack and libblas call under this name:
+ * reports the bad argument and returns, so the routine hands its negative info to the caller
+ * instead of the process ending. */
+void xerbla_(const char *name, const int *info, size_t len)
+{ fprintf(stderr, "%.*s: parameter %d had an illegal value\n", (int)len, name, *info); }
 
 /* ---- Level-1 BLAS in the callers' form ------------------------------------------------------ */
 
@@ -34,12 +41,14 @@ void nmath_zdotc_(dcomplex *r, const int *n, const dcomplex *x, const int *incx,
 void nmath_zdotu_(dcomplex *r, const int *n, const dcomplex *x, const int *incx, const dcomplex *y, const int *incy)
 { cblas_zdotu_sub(*n, x, *incx, y, *incy, r); }
 
-/* 1-based index of the first element of least magnitude (|re| + |im| for complex, as i?amax_). */
+/* 1-based index of the first element of least magnitude (|re| + |im| for complex, as i?amax_);
+ * 0 when n or incx is not positive. */
 #define AMIN(name, T, MAG)                                                         \
     int name(const int *n, const T *x, const int *incx)                           \
     {                                                                              \
         int best = 0;                                                              \
         double min = 0;                                                            \
+        if (*incx <= 0) return 0;                                                  \
         for (int i = 0; i < *n; i++) {                                             \
             double m = MAG(x[(long)i * *incx]);                                    \
             if (i == 0 || m < min) { min = m; best = i + 1; }                      \
