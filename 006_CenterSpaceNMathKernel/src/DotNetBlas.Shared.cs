@@ -211,11 +211,11 @@ public partial class DotNetBlas {
           int bj = AdjustVectorOffset(k, rb, b.Offset + j*cb);
           DoubleComplex* pcij = pc + c.Offset + i*cRowStride + j*cColStride;
           if (conjA && !conjB) zdotc_(pcij, &k, pa + ai, &ca, pb + bj, &rb);
-            else if (conjB && !conjA) zdotc_(pcij, &k, pb + bj, &rb, pa + ai, &ca);
-            else {
-              zdotu_(pcij, &k, pa + ai, &ca, pb + bj, &rb);
-              if (conjA) *pcij = DoubleComplex.Conj(*pcij);
-            }
+          else if (conjB && !conjA) zdotc_(pcij, &k, pb + bj, &rb, pa + ai, &ca);
+          else {
+            zdotu_(pcij, &k, pa + ai, &ca, pb + bj, &rb);
+            if (conjA) *pcij = DoubleComplex.Conj(*pcij);
+          }
         }
       }
     }
@@ -236,11 +236,11 @@ public partial class DotNetBlas {
           int bj = AdjustVectorOffset(k, rb, b.Offset + j*cb);
           FloatComplex* pcij = pc + c.Offset + i*cRowStride + j*cColStride;
           if (conjA && !conjB) cdotc_(pcij, &k, pa + ai, &ca, pb + bj, &rb);
-            else if (conjB && !conjA) cdotc_(pcij, &k, pb + bj, &rb, pa + ai, &ca);
-            else {
-              cdotu_(pcij, &k, pa + ai, &ca, pb + bj, &rb);
-              if (conjA) *pcij = FloatComplex.Conj(*pcij);
-            }
+          else if (conjB && !conjA) cdotc_(pcij, &k, pb + bj, &rb, pa + ai, &ca);
+          else {
+            cdotu_(pcij, &k, pa + ai, &ca, pb + bj, &rb);
+            if (conjA) *pcij = FloatComplex.Conj(*pcij);
+          }
         }
       }
     }
