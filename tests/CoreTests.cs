@@ -51,6 +51,27 @@ namespace NMath.Tests
         }
 
         [Fact]
+        public void ComplexParseReadsItsOwnTextAndRejectsAThirdNumber()
+        {
+            Assert.Throws<FormatException>(() => DoubleComplex.Parse("1 (2) 3"));
+            Assert.Throws<FormatException>(() => FloatComplex.Parse("1 (2) 3"));
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            try
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture =
+                    new System.Globalization.CultureInfo("de-DE");
+                var d = new DoubleComplex(1.5, -2.25);
+                Assert.Equal(d, DoubleComplex.Parse(d.ToString()));
+                var f = new FloatComplex(1.5f, -2.25f);
+                Assert.Equal(f, FloatComplex.Parse(f.ToString()));
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
+
+        [Fact]
         public void DataBlocksAreSharedOffsetViews()
         {
             var array = new double[10];

@@ -156,7 +156,7 @@ namespace CenterSpace.NMath.Core
         {
             // The output follows the "a (b)" layout that Parse reads, so 3+4i prints as "3 (4)".
             // Under a culture whose decimal separator is a comma, the output also contains commas,
-            // which are delimiters for the parser.
+            // which the parser then keeps inside the numbers.
             return String.Format("{0} ({1})", Real, Imag);
         }
 
@@ -204,6 +204,10 @@ namespace CenterSpace.NMath.Core
             // Spaces, parentheses and commas all act as separators. "3 (4)", "3,4" and "(3 4)"
             // therefore all read as real 3 and imaginary 4.
             char[] delims = { ' ', '(', ')', ',' };
+            // Under a culture whose decimal separator is a comma, the comma stays inside a number,
+            // so that ToString's output reads back.
+            if ( NumberFormatInfo.CurrentInfo.NumberDecimalSeparator == "," )
+                delims = new char[] { ' ', '(', ')' };
             // Next to each other, separators produce empty tokens. For example "3 (4)" splits into
             // "3", "", "4", "".
             String[] strings = s.Split(delims);
@@ -222,6 +226,10 @@ namespace CenterSpace.NMath.Core
                 // Empty tokens are skipped and are not counted as components.
                 if ( strings[i].Length >= 1 )
                 {
+                    // A third number makes the string no complex value.
+                    if ( complexComponentCount == nums.Length )
+                        throw new FormatException(
+                            "There is no valid Complex value in string: " + s);
                     // A token that is not a number makes Double.Parse throw FormatException, and
                     // the struct is left unchanged.
                     if ( style )

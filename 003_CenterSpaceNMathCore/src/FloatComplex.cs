@@ -206,6 +206,10 @@ namespace CenterSpace.NMath.Core
             // A null string throws here.
             s = s.Trim();
             char[] delims = { ' ', '(', ')', ',' };
+            // Under a culture whose decimal separator is a comma, the comma stays inside a number,
+            // so that ToString's output reads back.
+            if ( NumberFormatInfo.CurrentInfo.NumberDecimalSeparator == "," )
+                delims = new char[] { ' ', '(', ')' };
             // Spaces, parentheses and commas separate tokens. For example "3 (4)" gives "3", "",
             // "4", "".
             String[] strings = s.Split(delims);
@@ -223,6 +227,10 @@ namespace CenterSpace.NMath.Core
                 // Empty tokens from adjacent separators are skipped.
                 if ( strings[i].Length >= 1 )
                 {
+                    // A third number makes the string no complex value.
+                    if ( complexComponentCount == nums.Length )
+                        throw new FormatException(
+                            "There is no valid Complex value in string: " + s);
                     // Each value is parsed as a double and then narrowed to float. Values beyond
                     // the float range become infinity.
                     if ( style )
@@ -619,12 +627,12 @@ namespace CenterSpace.NMath.Core
         public static
         FloatComplex operator /(FloatComplex left, FloatComplex right)
         {
-            // The squared modulus of the divisor is summed in double, then narrowed to float. A
-            // zero divisor gives NaN or infinity.
-            float r = (float)(Math.Pow(right.Real,2) + Math.Pow(right.Imag,2));
+            // The squared modulus of the divisor and the products are kept in double, so that no
+            // float part overflows or underflows; a zero divisor gives NaN or infinity.
+            double r = Math.Pow(right.Real,2) + Math.Pow(right.Imag,2);
             // This multiplies by the conjugate. For example (1+2i)/(3+4i) gives 0.44 + 0.08i.
-            float real = (left.Real*right.Real + left.Imag*right.Imag)/r;
-            float imag= (left.Imag*right.Real - left.Real*right.Imag)/r;
+            float real = (float)(((double)left.Real*right.Real + (double)left.Imag*right.Imag)/r);
+            float imag= (float)(((double)left.Imag*right.Real - (double)left.Real*right.Imag)/r);
             return new FloatComplex(real, imag);
         }
 
@@ -635,9 +643,9 @@ namespace CenterSpace.NMath.Core
         FloatComplex operator /(float left, FloatComplex right)
         {
             // This is the same as dividing left + 0i by right.
-            float r = (float)(Math.Pow(right.Real,2) + Math.Pow(right.Imag,2));
-            float real = (left*right.Real)/r;
-            float imag= (-left*right.Imag)/r;
+            double r = Math.Pow(right.Real,2) + Math.Pow(right.Imag,2);
+            float real = (float)(((double)left*right.Real)/r);
+            float imag= (float)(((double)-left*right.Imag)/r);
             return new FloatComplex(real, imag);
         }
 
@@ -648,8 +656,8 @@ namespace CenterSpace.NMath.Core
         FloatComplex operator /(FloatComplex left, float right)
         {
             // Both parts are scaled by right / right^2. A right of 0 gives NaN parts.
-            float real = (left.Real*right)/(float)Math.Pow(right,2);
-            float imag = (left.Imag*right)/(float)Math.Pow(right,2);
+            float real = (float)(((double)left.Real*right)/Math.Pow(right,2));
+            float imag = (float)(((double)left.Imag*right)/Math.Pow(right,2));
             return new FloatComplex(real, imag);
         }
 
