@@ -69,12 +69,42 @@ namespace NMath.Tests
             Assert.Equal(new DoubleComplex(5, -5), (DoubleComplex)blas.conjdot(2, x, 1, y, 1));
             Assert.Equal(1, (int)blas.amax(2, x, 1));
             Assert.Equal(0, (int)blas.amin(2, x, 1));
+            // Squared moduli 9, 1, 8, read over whole elements.
+            var three = new[] { new DoubleComplex(0, 3), new DoubleComplex(1, 0), new DoubleComplex(2, 2) };
+            Assert.Equal(0, (int)blas.amaxL2(3, new DoubleComplexDataBlock(three, 0), 1));
+            Assert.Equal(1, (int)blas.aminL2(3, new DoubleComplexDataBlock(three, 0), 1));
+            var fthree = new[] { new FloatComplex(0, 3), new FloatComplex(1, 0), new FloatComplex(2, 2) };
+            Assert.Equal(0, (int)blas.amaxL2(3, new FloatComplexDataBlock(fthree, 0), 1));
+            Assert.Equal(1, (int)blas.aminL2(3, new FloatComplexDataBlock(fthree, 0), 1));
 
             var f = new FloatComplexDataBlock(new[] { new FloatComplex(1, 2), new FloatComplex(3, 4) }, 0);
             var g = new FloatComplexDataBlock(new FloatComplex[2], 0);
             blas.Negate(2, f, 1, g, 1);
             Assert.Equal(new FloatComplex(-3, -4), g[1]);
             Assert.Equal(new FloatComplex(1, 2), (FloatComplex)blas.dot(1, f, 1, new FloatComplexDataBlock(new[] { new FloatComplex(1, 0) }, 0), 1));
+        }
+
+        [Fact]
+        public void MatrixVectorProductsOverwriteY()
+        {
+            // A = [1 i; 2 0], compact (column stride 2) and with a gap (column stride 3).
+            foreach (int colStride in new[] { 2, 3 })
+            {
+                var a = new DoubleComplex[colStride + 2];
+                a[0] = 1; a[1] = 2; a[colStride] = new DoubleComplex(0, 1);
+                var x = new DoubleComplexDataBlock(new DoubleComplex[] { 1, 1 }, 0);
+                var y = new DoubleComplexDataBlock(new DoubleComplex[] { 5, 5 }, 0);
+                new CenterSpace.NMath.Kernel.DotNetBlas().ConjTransposeProduct(2, 2,
+                    new DoubleComplexDataBlock(a, 0), 1, colStride, x, 1, y, 1);
+                Assert.Equal(new[] { new DoubleComplex(3, 0), new DoubleComplex(0, -1) }, y.Data);
+
+                var fa = new FloatComplex[colStride + 2];
+                fa[0] = 1; fa[1] = 2; fa[colStride] = new FloatComplex(0, 1);
+                var fy = new FloatComplexDataBlock(new FloatComplex[] { 5, 5 }, 0);
+                new x86::CenterSpace.NMath.Kernel.DotNetBlas().Product(2, 2, new FloatComplexDataBlock(fa, 0), 1, colStride,
+                    new FloatComplexDataBlock(new FloatComplex[] { 1, 1 }, 0), 1, fy, 1);
+                Assert.Equal(new[] { new FloatComplex(1, 1), new FloatComplex(2, 0) }, fy.Data);
+            }
         }
 
         // A = [1 2 3; 4 5 6] (2x3), B = [1 0; 0 1; 1 1] (3x2): A*B = [4 5; 10 11].

@@ -652,9 +652,8 @@ namespace CenterSpace.NMath.Kernel
 
         for( int k = 0; k < length; k++ )
         {
-          // The stride is counted in floats, not in complex elements, because pc is a float
-          // pointer. A contiguous complex vector therefore needs stride 2, not 1.
-          int pcIndex = k * stride;
+          // pc is a float pointer, so the stride, counted in complex elements, is doubled.
+          int pcIndex = 2 * k * stride;
 
           // Each product is a float times a float, so it is formed in float and only the sum is
           // widened to double.
@@ -1834,7 +1833,7 @@ namespace CenterSpace.NMath.Kernel
 
         for( int k = 0; k < length; k++ )
         {
-          int pcIndex = k * stride;
+          int pcIndex = 2 * k * stride;
 
           double norm2 =
             pc[pcIndex] * pc[pcIndex] +
@@ -2167,8 +2166,8 @@ namespace CenterSpace.NMath.Kernel
     }
 
     /// <summary>
-    /// Same scan as the float overload, but pc is a double pointer, so stride is counted in
-    /// doubles. A contiguous vector needs stride 2.
+    /// Same scan as the float overload, but pc is a double pointer; the stride still counts
+    /// complex elements.
     /// </summary>
     unsafe public int amaxL2( int length, DoubleComplexDataBlock b, int stride )
     {
@@ -2181,7 +2180,7 @@ namespace CenterSpace.NMath.Kernel
 
         for( int k = 0; k < length; k++ )
         {
-          int pcIndex = k * stride;
+          int pcIndex = 2 * k * stride;
 
           double norm2 =
             pc[pcIndex] * pc[pcIndex] + pc[pcIndex + 1] * pc[pcIndex + 1];
@@ -2243,7 +2242,7 @@ namespace CenterSpace.NMath.Kernel
 
         for( int k = 0; k < length; k++ )
         {
-          int pcIndex = k * stride;
+          int pcIndex = 2 * k * stride;
 
           double norm2 =
             pc[pcIndex] * pc[pcIndex] + pc[pcIndex + 1] * pc[pcIndex + 1];
@@ -3027,9 +3026,8 @@ namespace CenterSpace.NMath.Kernel
           fixed( FloatComplex* pAData = &a.Data[a.Offset] )
           {
             FloatComplex alpha = new FloatComplex(1.0, 0.0);
-            // beta is 1, so gemv adds A * x to the existing y. The fallback path overwrites y
-            // instead, so the two branches differ whenever y is nonzero on entry.
-            FloatComplex beta = new FloatComplex(1.0, 0.0);
+            // beta is 0, so gemv overwrites y, as the fallback path does.
+            FloatComplex beta = new FloatComplex(0.0, 0.0);
             char trans = 'N';
             cgemv_( &trans, &m, &n, &alpha, pAData, &m,
               pXData, &incx, &beta, pYData, &incy );

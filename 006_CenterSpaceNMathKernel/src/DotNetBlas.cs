@@ -394,7 +394,7 @@ public partial class DotNetBlas : KernelBase, INMathKernel {
       float *ybb = (float*)bb;
       int index;
       for (int i = 0; i < length; ++i) {
-        index = i*stride;
+        index = 2*i*stride;
         
         double val = ybb[index]*ybb[index] + ybb[index+1]*ybb[index+1];
         if (val > norm) {
@@ -1498,7 +1498,7 @@ public partial class DotNetBlas : KernelBase, INMathKernel {
       float *ybb = (float*)bb;
       int index;
       for (int i = 0; i < length; ++i) {
-        index = i*stride;
+        index = 2*i*stride;
         double val = ybb[index]*ybb[index] + ybb[index+1]*ybb[index+1];
         if (val < norm) {
           norm = val;
@@ -1778,7 +1778,7 @@ public partial class DotNetBlas : KernelBase, INMathKernel {
       double *ybb = (double*)bb;
       int index;
       for (int i = 0; i < length; ++i) {
-        index = i*stride;
+        index = 2*i*stride;
         double val = ybb[index]*ybb[index] + ybb[index+1]*ybb[index+1];
         if (val > norm) {
           norm = val;
@@ -1820,7 +1820,7 @@ public partial class DotNetBlas : KernelBase, INMathKernel {
       double * ybb = (double*)bb;
       int index;
       for (int i = 0; i < length; ++i) {
-        index = i*stride;
+        index = 2*i*stride;
         double val = ybb[index]*ybb[index] + ybb[index+1]*ybb[index+1];
         if (val < norm) {
           norm = val;
@@ -2417,13 +2417,13 @@ public partial class DotNetBlas : KernelBase, INMathKernel {
       yPtr = &y.Data[yOffset] ) {
 
       // With compact storage the whole matrix goes to a single zgemv call with op = 'C', which
-      // computes y := A^H x + y (beta = 1). Otherwise each y[j] is computed as a conjugated dot
+      // computes y := A^H x (beta = 0). Otherwise each y[j] is computed as a conjugated dot
       // product of column j with x.
       if ( IsCompactStride( m, aRowStride, aColStride ) ) {
         fixed ( DoubleComplex * aPtr = &a.Data[a.Offset] ) {
           var alpha = new DoubleComplex( 1.0, 0.0 );
-          // beta = 1 makes zgemv add into the existing y rather than overwrite it.
-          var beta = new DoubleComplex( 1.0, 0.0 );
+          // beta = 0 makes zgemv overwrite y, as the dot products below do.
+          var beta = new DoubleComplex( 0.0, 0.0 );
           char trans = 'C';
           int result = zgemv_( &trans, &m, &n, &alpha, aPtr, &m, xPtr,
                                &incx, &beta, yPtr, &incy );
@@ -2434,8 +2434,7 @@ public partial class DotNetBlas : KernelBase, INMathKernel {
           int aOffset = AdjustVectorOffset( m, aRowStride,
             a.Offset + (j*aColStride) );
           fixed ( DoubleComplex * aPtr = &a.Data[aOffset] ) {
-            // The conjugated dot product writes its result straight into y[j], overwriting it
-            // instead of adding to it as the zgemv path does.
+            // The conjugated dot product writes its result straight into y[j], overwriting it.
             zdotc_( yPtr + j*incy, &m, aPtr, &aRowStride, xPtr, &incx );
           }
         }
