@@ -244,10 +244,12 @@ namespace CenterSpace.NMath.Kernel
         {
             set
             {
-                // InputStrides is handled as a two-element pair of offset then stride; the current
-                // offset is read back so changing the stride keeps it. Example: offset 0, new
-                // stride 2 sends {0, 2}.
-                int[] pair = { DataOffset, value };
+                // InputStrides holds the offset, then one stride per dimension; the current values
+                // are read back so changing the stride keeps the others. Example: offset 0, new
+                // stride 2 sends {0, 2} for one dimension.
+                int[] pair = new int[dimension_ + 1];
+                FFT.GetDFTIParameter( desc_handle_, FFTParameter.InputStrides, pair );
+                pair[1] = value;
                 
                 long status = FFT.SetDFTIParameter( desc_handle_, FFTParameter.InputStrides, pair );
 
@@ -256,9 +258,9 @@ namespace CenterSpace.NMath.Kernel
 
             get
             {
-                // The query fills the pair in place: element 0 is the offset, element 1 the
-                // stride.
-                int[] pair = { 0, 0 };
+                // The query fills the array in place: element 0 is the offset, element 1 the
+                // stride of the first dimension.
+                int[] pair = new int[dimension_ + 1];
                 long status = FFT.GetDFTIParameter( desc_handle_, FFTParameter.InputStrides, pair );
                 return pair[1];
             }
@@ -269,9 +271,11 @@ namespace CenterSpace.NMath.Kernel
         {
             set
             {
-                // The current stride is read back so changing the offset keeps it; offset 4 with
-                // stride 1 sends {4, 1}.
-                int[] pair = { value, DataStride };
+                // The current strides are read back so changing the offset keeps them; offset 4 with
+                // stride 1 sends {4, 1} for one dimension.
+                int[] pair = new int[dimension_ + 1];
+                FFT.GetDFTIParameter( desc_handle_, FFTParameter.InputStrides, pair );
+                pair[0] = value;
 
                 long status = FFT.SetDFTIParameter( desc_handle_, FFTParameter.InputStrides, pair );
 
@@ -280,7 +284,7 @@ namespace CenterSpace.NMath.Kernel
 
             get
             {
-                int[] pair = { 0, 0 };
+                int[] pair = new int[dimension_ + 1];
                 long status = FFT.GetDFTIParameter( desc_handle_, FFTParameter.InputStrides, pair );
                 return pair[0];
             }

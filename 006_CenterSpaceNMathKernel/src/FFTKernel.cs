@@ -89,10 +89,9 @@ namespace CenterSpace.NMath.Kernel
       }
 
       /// <summary>
-      /// The plan handle is passed by value, so the handle written back through ref stays in this
-      /// local copy and is not seen by the caller.
+      /// The created handle is written back to the caller's plan.
       /// </summary>
-      private static long SetPlanByDomain( IntPtr plan,
+      private static long SetPlanByDomain( ref IntPtr plan,
          ResultCode forwardDomain, ResultCode inverseDomain,
          int length, int dimension )
       {
@@ -106,10 +105,9 @@ namespace CenterSpace.NMath.Kernel
       }
 
       /// <summary>
-      /// Only the local copy of the handle is released by reference; the caller's variable keeps
-      /// its old value.
+      /// The handle is released by reference, so the caller's variable sees what the free leaves.
       /// </summary>
-      private static long DestroyPlan( IntPtr plan )
+      private static long DestroyPlan( ref IntPtr plan )
       {
          return NativeFftApi.DftiFreeDescriptor( ref plan );
       }

@@ -266,8 +266,8 @@ namespace CenterSpace.NMath.Kernel
     }
 
     /// <summary>
-    /// The descriptor stores offset and stride as one two-element array, so each setter reads the
-    /// other half back before writing both.
+    /// The descriptor stores the offset and one stride per dimension in one array, so each setter
+    /// reads the array back before writing it.
     /// </summary>
     public int DataStride
     {
@@ -275,16 +275,15 @@ namespace CenterSpace.NMath.Kernel
       // value is the stride.
       set
       {
-        int[] values = new int[2];
-        values[0] = DataOffset;
+        int[] values = new int[dimension_ + 1];
+        NativeFftApi.DftiGetValue(desc_handle_, StateCode.State12, values);
         values[1] = value;
         NativeFftApi.DftiSetValue(desc_handle_, StateCode.State12, values);
-        // This commit's result is ignored here, unlike the other setters.
-        NativeFftApi.DftiCommitDescriptor(desc_handle_);
+        CheckFFTResult((int) NativeFftApi.DftiCommitDescriptor(desc_handle_) );
       }
       get
       {
-        int[] values = new int[2];
+        int[] values = new int[dimension_ + 1];
         NativeFftApi.DftiGetValue(desc_handle_, StateCode.State12, values);
         return values[1];
       }
@@ -298,15 +297,15 @@ namespace CenterSpace.NMath.Kernel
       {
         // The first value in strides[] is the offset; strides[1] contains the
         // stride.
-        int[] values = new int[2];
+        int[] values = new int[dimension_ + 1];
+        NativeFftApi.DftiGetValue(desc_handle_, StateCode.State12, values);
         values[0] = value;
-        values[1] = DataStride;
         NativeFftApi.DftiSetValue(desc_handle_, StateCode.State12, values);
         CheckFFTResult((int) NativeFftApi.DftiCommitDescriptor(desc_handle_) );
       }
       get
       {
-        int[] values = new int[2]; // second value is DataStride
+        int[] values = new int[dimension_ + 1]; // second value is DataStride
         NativeFftApi.DftiGetValue(desc_handle_, StateCode.State12, values);
         return values[0];
       }
