@@ -108,6 +108,10 @@ namespace NMath.Tests
             var e = Assert.Throws<NMathException>(() => conv.NewConvTask1d(ConvolutionMode.Auto, 0, 4, 6));
             Assert.NotEqual("0", e.InnerException.Message);
             Assert.Throws<NMathException>(() => corr.NewCorrTask1d((CorrelationMode)7, 3, 4, 6));
+            Assert.Throws<NMathException>(() => corr.NewCorrTask1z((CorrelationMode)7, 3, 4, 6));
+            Assert.Throws<NMathException>(() => corr.NewCorrTask1c((CorrelationMode)7, 3, 4, 6));
+            Assert.Throws<NMathException>(() => corr.NewCorrTaskX1z((CorrelationMode)7, 3, 4, 6, new DoubleComplex[3], 1, 0));
+            Assert.Throws<NMathException>(() => corr.NewCorrTaskX1c((CorrelationMode)7, 3, 4, 6, new FloatComplex[3], 1, 0));
             Assert.Equal(0, corr.CorrDeleteTask(new ConvCorrManager(IntPtr.Zero, 1, 1, 1)));
         }
     }

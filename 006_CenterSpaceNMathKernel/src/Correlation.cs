@@ -193,8 +193,8 @@ namespace CenterSpace.NMath.Kernel
             {
                 fixed (DoubleComplex* xPtr = &x[xoffset])
                 {
-                    NMathNative.ConvCorrNative.NewCorrTaskX1z(ref taskD, (int)mode, xshape, yshape,
-                        zshape, xPtr, xstride);
+                    ThrowForInfo(NMathNative.ConvCorrNative.NewCorrTaskX1z(ref taskD, (int)mode, xshape, yshape,
+                        zshape, xPtr, xstride));
                 }
             }
             return new ConvCorrManager(taskD, xshape, yshape, zshape);
@@ -229,6 +229,7 @@ namespace CenterSpace.NMath.Kernel
             IntPtr taskD = new IntPtr();
             int returnCode = NMathNative.ConvCorrNative.NewCorrTask1z(ref taskD, (int)mode, xshape,
                 yshape, zshape);
+            ThrowForInfo(returnCode);
             return new ConvCorrManager(taskD, xshape, yshape, zshape);
         }
 
@@ -271,6 +272,7 @@ namespace CenterSpace.NMath.Kernel
                 {
                     int returnCode = NMathNative.ConvCorrNative.NewCorrTaskX1c(ref taskD, (int)mode,
                         xshape, yshape, zshape, xPtr, xstride);
+                    ThrowForInfo(returnCode);
                 }
             }
             return new ConvCorrManager(taskD, xshape, yshape, zshape);
@@ -305,6 +307,7 @@ namespace CenterSpace.NMath.Kernel
             IntPtr taskD = new IntPtr();
             int returnCode = NMathNative.ConvCorrNative.NewCorrTask1c(ref taskD, (int)mode, xshape,
                 yshape, zshape);
+            ThrowForInfo(returnCode);
             return new ConvCorrManager(taskD, xshape, yshape, zshape);
         }
 
