@@ -217,11 +217,17 @@ namespace NMath.Tests
             // [2 1; 0 3] is upper triangular: eigenvalues 2 and 3.
             var a = Block(type, 2, 0, 1, 3);
             dynamic none = Block("double", 0, 0);
+            // The NaN keeps the leading 3x3 block from converging (info 3); only the trailing 5 did,
+            // and it comes back first in an offset block.
+            var stuck = Block(type, 1, 1, 0, 0, 2, 1, 1, 0, double.NaN, 2, 1, 0, 0, 0, 0, 5);
             if (type == "DoubleComplex")
             {
                 var wc = Block(type, 0, 0);
                 Assert.Equal(0, mk.GeneralEigDecomp('N', 'N', 'N', 'N', 2, a, 2, wc, Block(type, 0), 1, Block(type, 0), 1, none, none));
                 Assert.Equal(new double[] { 2, 3 }, new double[] { Re(wc[0]), Re(wc[1]) }.OrderBy(v => v).Select(v => Math.Round(v, 6)));
+                var w4 = new DoubleComplexDataBlock(new DoubleComplex[5], 1);
+                Assert.Equal(1, mk.GeneralEigDecomp('N', 'N', 'N', 'N', 4, stuck, 4, w4, Block(type, 0), 1, Block(type, 0), 1, none, none));
+                Assert.Equal(5, Re(w4[0]));
             }
             else
             {
@@ -230,6 +236,10 @@ namespace NMath.Tests
                 var extra = Block(type, 0, 0);
                 Assert.Equal(0, mk.GeneralEigDecomp('N', 'N', 'N', 'N', 2, a, 2, wr, wi, Block(type, 0), 1, Block(type, 0), 1, extra, extra));
                 Assert.Equal(new double[] { 2, 3 }, new double[] { Re(wr[0]), Re(wr[1]) }.OrderBy(v => v).Select(v => Math.Round(v, 4)));
+                dynamic r4 = type == "float" ? (dynamic)new FloatDataBlock(new float[5], 1) : new DoubleDataBlock(new double[5], 1);
+                dynamic i4 = Block(type, 0, 0, 0, 0);
+                Assert.Equal(1, mk.GeneralEigDecomp('N', 'N', 'N', 'N', 4, stuck, 4, r4, i4, Block(type, 0), 1, Block(type, 0), 1, extra, extra));
+                Assert.Equal(5, Re(r4[0]));
             }
         }
 

@@ -691,9 +691,9 @@ namespace CenterSpace.NMath.Kernel
                               float[] alpha, float[] beta, FloatComplex[] u,
                               FloatComplex[] v, FloatComplex[] q)
     {
-      // The complex workspace length is max(3n, m, p). The same value is passed as the length
+      // The complex workspace length is max(3n, m, p) + n. The same value is passed as the length
       // argument to ?GGSVD.
-      int _lwork = Math.Max(3 * n, Math.Max(m, p));
+      int _lwork = Math.Max(3 * n, Math.Max(m, p)) + n;
       FloatComplex[] work = new FloatComplex[_lwork];
 
       int _lrwork1 = Math.Max(1, 2 * n);
@@ -962,9 +962,9 @@ namespace CenterSpace.NMath.Kernel
                         // ?GEEVX reports a positive info as one-based: elements info through n-1
                         // of w (zero-based) hold the eigenvalues that converged. Those n - info
                         // values are moved down to start at zero-based index ilo - 1 past the
-                        // block offset. For example, with n = 5, info = 3 and ilo = 1, w[2..4] is
-                        // copied to w[0..2].
-                        for (int j = 0, r = geevInfo - 1, s = w.Offset + ilo - 1; j < n - geevInfo; ++j)
+                        // block offset. For example, with n = 5, info = 3 and ilo = 1, w[3..4] is
+                        // copied to w[0..1].
+                        for (int j = 0, r = w.Offset + geevInfo, s = w.Offset + ilo - 1; j < n - geevInfo; ++j)
                         {
                           w.Data[s + j] = w.Data[r + j];
                         }

@@ -561,8 +561,8 @@ namespace CenterSpace.NMath.Kernel
       DoubleComplex[] v, 
       DoubleComplex[] q)
     {
-      // Complex workspace size is max(3n, m, p). For example, m = 4, n = 3, p = 2 gives 9.
-      int lwork = Math.Max(3*n,Math.Max(m,p));
+      // Complex workspace size is max(3n, m, p) + n. For example, m = 4, n = 3, p = 2 gives 12.
+      int lwork = Math.Max(3*n,Math.Max(m,p)) + n;
       DoubleComplex[] work = new DoubleComplex[lwork];
       // Max(1, ...) keeps rwork non-empty when n = 0, so the pin below does not throw.
       double[] rwork = new double[Math.Max(1,2*n)];

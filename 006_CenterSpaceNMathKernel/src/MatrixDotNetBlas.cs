@@ -67,9 +67,8 @@ namespace CenterSpace.NMath.Kernel
           // After the failure at eigenvalue index info, only entries info+1..n hold converged
           // values, so they are shifted down to start at ilo. Example: n=5, ilo=1, info=3 moves
           // the 2 trailing values to slots 0 and 1.
-          int src = info - 1;
-          // The copy source is read without adding wr.Offset while the destination adds it, so the
-          // two only line up when the block offset is zero.
+          int src = wr.Offset + info;
+          int srcImag = wi.Offset + info;
           int dest = wr.Offset + ilo - 1;
           int destImag = wi.Offset + ilo - 1;
           // Copies n-info pairs; when info equals n nothing is moved and the result reduces to
@@ -77,7 +76,7 @@ namespace CenterSpace.NMath.Kernel
           for ( int i = 0; i < n - info; i++ )
           {
             wr.Data[dest + i] = wr.Data[src + i];
-            wi.Data[destImag + i] = wi.Data[src + i];
+            wi.Data[destImag + i] = wi.Data[srcImag + i];
           }
           // The result is the count of eigenvalues left valid at the front of wr and wi: the ilo-1
           // from balancing plus the n-info that converged. Example: n=5, ilo=2, info=3 gives
@@ -752,9 +751,9 @@ namespace CenterSpace.NMath.Kernel
       int ldu, int ldv, int ldq, ref int k, ref int l, 
       float[] alpha, float[] beta, float[] u, float[] v, float[] q )
     {
-      // The workspace is max(3n, m, p) floats, which covers the generalized SVD driver. Example:
-      // m=5, n=4, p=3 gives 12.
-      int workLength = Math.Max(3*n, Math.Max(m, p));
+      // The workspace is max(3n, m, p) + n floats, which covers the generalized SVD driver.
+      // Example: m=5, n=4, p=3 gives 16.
+      int workLength = Math.Max(3*n, Math.Max(m, p)) + n;
       float[] work = new float[workLength];
       // Every array is pinned at element 0, so u, v and q each need at least one element even when
       // their job flag skips them.
@@ -1052,15 +1051,15 @@ namespace CenterSpace.NMath.Kernel
         int rc = info;
         if ( info > 0 )
         {
-          // As above, the source index leaves out wr.Offset, so the shift is only correct for a
-          // zero offset.
-          int src = info - 1;
+          // As above, the converged values start at zero-based index info of each block.
+          int src = wr.Offset + info;
+          int srcImag = wi.Offset + info;
           int dest = wr.Offset + ilo - 1;
           int destImag = wi.Offset + ilo - 1;
           for ( int i = 0; i < n - info; i++ )
           {
             wr.Data[dest + i] = wr.Data[src + i];
-            wi.Data[destImag + i] = wi.Data[src + i];
+            wi.Data[destImag + i] = wi.Data[srcImag + i];
           }
           // The count covers the leading valid eigenvalues: ilo-1 from balancing plus the n-info
           // that converged.
