@@ -102,11 +102,13 @@ namespace NMath.Tests
         public void DevelopmentHostOpensTheVisualizerOnACopyOfTheObject()
         {
             Form shown = null;
+            int rows = 0;
             EventHandler close = (s, e) =>
             {
                 if (shown == null && Application.OpenForms.Count > 0)
                 {
                     shown = Application.OpenForms[0];
+                    rows = shown.Controls.OfType<NMathDataGridView>().Single().Rows.Count;
                     shown.Close();
                 }
             };
@@ -120,7 +122,7 @@ namespace NMath.Tests
                 Application.Idle -= close;
             }
             Assert.Equal("CenterSpace Software NMath FloatVector Visualizer", shown.Text);
-            Assert.Equal(3, shown.Controls.OfType<NMathDataGridView>().Single().Rows.Count);
+            Assert.Equal(3, rows);
         }
     }
 }

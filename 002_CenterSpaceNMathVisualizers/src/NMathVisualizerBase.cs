@@ -15,8 +15,9 @@ namespace CenterSpace.NMath.Visualizers
       // A null provider shows no window.
       if( data != null )
       {
-        DataForm form = new DataForm( data, title );
-        windowService.ShowDialog( form );
+        // The modal form is disposed once it is closed.
+        using( DataForm form = new DataForm( data, title ) )
+          windowService.ShowDialog( form );
       }
     }
   }
