@@ -75,7 +75,8 @@ long DftiFreeDescriptor(descriptor **handle)
 int DftiErrorClass(long status, int error_class) { return status == error_class; }
 
 /* The value goes in the slot its parameter calls for: the scales in the double slot, the strides
- * as a pointer to an (offset, stride) pair, everything else as an integer. */
+ * as a pointer to the offset and one stride per dimension, of which the first is read, everything
+ * else as an integer. */
 long DftiSetValue(descriptor *d, int param, intptr_t value, double real_value)
 {
     if (!d) return BAD_DESCRIPTOR;
