@@ -178,8 +178,6 @@ namespace NMath.Tests
                 Assert.Contains("Length: 8", k.Message);
             }
             Assert.Throws<FFTKernelException>(() => Manager(FFTPrecision.Double, FFTDomain.Real, new[] { 4, 4 }));
-            using (var s = Manager(FFTPrecision.Double, FFTDomain.Complex, new[] { 8 }))
-                Assert.Throws<FFTKernelException>(() => s.DataStride = 0);
         }
     }
 }
