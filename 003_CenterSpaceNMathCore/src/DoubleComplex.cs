@@ -472,7 +472,7 @@ namespace CenterSpace.NMath.Core
         {
             // The result is in radians, in [-pi, pi]. Atan2 takes y before x, so Imag is passed
             // first. For example (-1, 0) gives pi.
-            return (double)Math.Atan2(c.Imag, c.Real);
+            return Math.Atan2(c.Imag, c.Real);
         }
 
         /// <summary>
@@ -496,7 +496,7 @@ namespace CenterSpace.NMath.Core
         {
             // For example (3, 4) gives 5. The squares are formed before the square root, so parts
             // beyond about 1e154 overflow to infinity.
-            return (double) Math.Sqrt(c.Real*c.Real + c.Imag*c.Imag);
+            return Math.Sqrt(c.Real*c.Real + c.Imag*c.Imag);
         }
 
         /// <summary>
@@ -511,7 +511,7 @@ namespace CenterSpace.NMath.Core
         {
             // For example r = 2 and theta = pi/2 gives about (0, 2). A negative r points the
             // result the opposite way.
-            return new DoubleComplex( (double)(r*Math.Cos(theta)), (double)(r*Math.Sin(theta)));
+            return new DoubleComplex( r*Math.Cos(theta), r*Math.Sin(theta));
         }
 
         #endregion
@@ -647,8 +647,8 @@ namespace CenterSpace.NMath.Core
         {
             // r is the squared modulus of the divisor. Dividing by zero gives NaN or infinity
             // rather than throwing.
-            double r = (double)(Math.Pow(right.Real, 2) +
-                Math.Pow(right.Imag, 2));
+            double r = Math.Pow(right.Real, 2) +
+                Math.Pow(right.Imag, 2);
             // This multiplies by the conjugate of the divisor. For example (1+2i)/(3+4i): r = 25,
             // real = 11/25 = 0.44, imag = 2/25 = 0.08.
             double real = (left.Real*right.Real + left.Imag*right.Imag)/r;
@@ -663,8 +663,8 @@ namespace CenterSpace.NMath.Core
         DoubleComplex operator /(double left, DoubleComplex right)
         {
             // This is the same as dividing left + 0i by right. For example 1/(0+1i) gives 0 - 1i.
-            double r = (double)(Math.Pow(right.Real, 2) +
-                Math.Pow(right.Imag, 2));
+            double r = Math.Pow(right.Real, 2) +
+                Math.Pow(right.Imag, 2);
             double real = (left*right.Real)/r;
             double imag = (-left*right.Imag)/r;
             return new DoubleComplex(real, imag);
@@ -677,8 +677,8 @@ namespace CenterSpace.NMath.Core
         DoubleComplex operator /(DoubleComplex left, double right)
         {
             // Both parts are scaled by right / right^2. A right of 0 gives NaN parts.
-            double real = (left.Real*right)/(double)Math.Pow(right,2);
-            double imag = (left.Imag*right)/(double)Math.Pow(right,2);
+            double real = (left.Real*right)/Math.Pow(right,2);
+            double imag = (left.Imag*right)/Math.Pow(right,2);
             return new DoubleComplex(real, imag);
         }
 
