@@ -21,7 +21,7 @@ namespace CenterSpace.NMath.Core
             {
                 // The array is returned as is, not copied, so writes through it reach every block
                 // sharing it.
-                return d;
+                return data;
             }
         }
 
@@ -30,10 +30,10 @@ namespace CenterSpace.NMath.Core
         {
             get
             {
-                if (d == null) return 0;
+                if (data == null) return 0;
                 // Counts elements from offset to the end of the array, e.g. array length 10 and
                 // offset 3 give 7.
-                return d.Length - offset;
+                return data.Length - offset;
             }
         }
 
@@ -53,11 +53,11 @@ namespace CenterSpace.NMath.Core
             {
                 // Position 0 maps to array index offset; a position beyond Length throws from the
                 // array.
-                return d[offset + pos];
+                return data[offset + pos];
             }
             set
             {
-                d[offset + pos] = value;
+                data[offset + pos] = value;
             }
         }
 
@@ -69,14 +69,14 @@ namespace CenterSpace.NMath.Core
         public FloatComplexDataBlock( int length ) : this()
         {
             // A fresh array starts at offset zero, so Length equals the requested length.
-            d = new FloatComplex[length];
+            data = new FloatComplex[length];
             offset = 0;
         }
 
         // Makes a block over the given array, starting at the given offset
         public FloatComplexDataBlock( FloatComplex[] data, int offset ) : this() 
         { 
-            d = data;
+            this.data = data;
             this.offset = offset;
         }
 
@@ -86,12 +86,12 @@ namespace CenterSpace.NMath.Core
         /// </summary>
         public FloatComplexDataBlock(FloatComplexDataBlock block, int offsetIncrement) : this()
         {
-            d = block.d;
+            data = block.data;
             // Offsets add up, e.g. block offset 2 plus increment 3 starts this view at index 5.
             this.offset = block.offset + offsetIncrement;
         }
 
-        FloatComplex[] d;
+        FloatComplex[] data;
 
         // The number of initial array elements to ignore.
         int offset;
