@@ -279,7 +279,7 @@ namespace CenterSpace.NMath.Kernel
         NativeFftApi.DftiGetValue(desc_handle_, StateCode.State12, values);
         values[1] = value;
         NativeFftApi.DftiSetValue(desc_handle_, StateCode.State12, values);
-        CheckFFTResult((int) NativeFftApi.DftiCommitDescriptor(desc_handle_) );
+        CheckFFTResult(NativeFftApi.DftiCommitDescriptor(desc_handle_) );
       }
       get
       {
@@ -301,7 +301,7 @@ namespace CenterSpace.NMath.Kernel
         NativeFftApi.DftiGetValue(desc_handle_, StateCode.State12, values);
         values[0] = value;
         NativeFftApi.DftiSetValue(desc_handle_, StateCode.State12, values);
-        CheckFFTResult((int) NativeFftApi.DftiCommitDescriptor(desc_handle_) );
+        CheckFFTResult(NativeFftApi.DftiCommitDescriptor(desc_handle_) );
       }
       get
       {
@@ -320,7 +320,7 @@ namespace CenterSpace.NMath.Kernel
       set
       {
         NativeFftApi.DftiSetValue(desc_handle_, StateCode.State7, value);
-        CheckFFTResult((int) NativeFftApi.DftiCommitDescriptor(desc_handle_) );
+        CheckFFTResult(NativeFftApi.DftiCommitDescriptor(desc_handle_) );
       }
       get
       {
@@ -336,7 +336,7 @@ namespace CenterSpace.NMath.Kernel
       set
       {
         NativeFftApi.DftiSetValue(desc_handle_, StateCode.State14, value );
-        CheckFFTResult((int) NativeFftApi.DftiCommitDescriptor(desc_handle_) );
+        CheckFFTResult(NativeFftApi.DftiCommitDescriptor(desc_handle_) );
       }
       get
       {
@@ -349,19 +349,19 @@ namespace CenterSpace.NMath.Kernel
     public void SetInPlace()
     {
       NativeFftApi.DftiSetValue(desc_handle_, StateCode.State11, ResultCode.Result43);
-      CheckFFTResult((int) NativeFftApi.DftiCommitDescriptor(desc_handle_) );
+      CheckFFTResult(NativeFftApi.DftiCommitDescriptor(desc_handle_) );
     }
 
     public void SetOutOfPlace()
     {
       NativeFftApi.DftiSetValue(desc_handle_, StateCode.State11, ResultCode.Result44);
-      CheckFFTResult((int) NativeFftApi.DftiCommitDescriptor(desc_handle_) );
+      CheckFFTResult(NativeFftApi.DftiCommitDescriptor(desc_handle_) );
     }
 
     public void SetForwardScale(double scale)
     {
       NativeFftApi.DftiSetValue(desc_handle_, StateCode.State4, scale);
-      CheckFFTResult((int) NativeFftApi.DftiCommitDescriptor(desc_handle_) );
+      CheckFFTResult(NativeFftApi.DftiCommitDescriptor(desc_handle_) );
     }
 
     public double GetForwardScaleFactor()
@@ -391,7 +391,7 @@ namespace CenterSpace.NMath.Kernel
     public void SetBackwardScale(double scale)
     {
       NativeFftApi.DftiSetValue(desc_handle_, StateCode.State5, scale);
-      CheckFFTResult((int) NativeFftApi.DftiCommitDescriptor(desc_handle_) );
+      CheckFFTResult(NativeFftApi.DftiCommitDescriptor(desc_handle_) );
     }
 
     public double GetBackwardScaleFactor()
