@@ -12,9 +12,9 @@ public class RegistrationInstaller : Installer
         try
         {
             bool isX64 = !String.IsNullOrEmpty(Environment.GetEnvironmentVariable("PROCESSOR_ARCHITEW6432"));
-            bool allUser = Context.Parameters["AllUsers"] == "1";
+            bool allUsers = Context.Parameters["AllUsers"] == "1";
 
-            if (isX64 && allUser != false)
+            if (isX64 && allUsers)
             {
                 Process.Start("IEXPLORE.EXE", Context.Parameters["WelcomePage"]);
             }
