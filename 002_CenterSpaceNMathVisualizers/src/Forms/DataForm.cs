@@ -16,10 +16,10 @@ namespace CenterSpace.NMath.Visualizers.Forms
       data = _data;
       this.Text = _title;
       // Runs after InitializeComponent, because it uses the grid and the precision control.
-      InitilizeData();
+      InitializeData();
     }
 
-    private void InitilizeData()
+    private void InitializeData()
     {
       if( data != null )
       {
