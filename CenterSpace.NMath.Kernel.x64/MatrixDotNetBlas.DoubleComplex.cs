@@ -4,8 +4,495 @@ using CenterSpace.NMath.Matrix;
 
 namespace CenterSpace.NMath.Kernel
 {
-  public partial class MatrixDotNetBlas : KernelBase, IMatrixKernel
+  public unsafe partial class MatrixDotNetBlas : KernelBase, IMatrixKernel
   {
+    /// <summary>
+    /// Computes the eigenvalues and, optionally, the left and/or right eigenvectors
+    /// of a general square matrix.
+    /// </summary>
+    /// <param name="n">The number of rows and columns in the square matrix.</param>
+    /// <param name="a">A <see cref="NMath.Core.DoubleComplexDataBlock"/> set to
+    /// a square matrix of size <c>n</c> by <c>n</c>.</param>
+    /// <param name="lda">The leading dimension of <paramref name="a"/></param>
+    /// <param name="w">A <see cref="NMath.Core.DoubleComplexDataBlock"/> of length
+    /// <c>n</c> containg the eigenvalues on return</param>
+    /// <param name="vl">A left eigenvector, if requested</param>
+    /// <param name="ldvl">The leading dimension of <paramref name="vl"/> </param>
+    /// <param name="vr">A right eigenvector, if requested</param>
+    /// <param name="ldvr">The leading dimension of <paramref name="vr"/> </param>
+    /// <returns>The return value <c>info</c> is
+    /// <list type="bullet">
+    /// <item><description><c>info = 0</c>, successful exit</description></item>
+    /// <item><description><c>info = -n</c>, the <c>n</c>-th argument has an
+    /// illegal value</description></item>
+    /// <item><description>otherwise, the converged eigenvalues are moved to the
+    /// front of <paramref name="w"/> and their count is returned.
+    /// </description></item></list></returns>
+    /// <remarks>
+    /// = 'N': Do not maintain the right eigenvectors.
+    /// = 'V': Maintain the right eigenvectors.
+    /// </remarks>
+    public int GeneralEigDecomp(char balance, char jobvl, char jobvr, char sense,
+                                int n, DoubleComplexDataBlock a, int lda,
+                                DoubleComplexDataBlock w, DoubleComplexDataBlock vl,
+                                int ldvl, DoubleComplexDataBlock vr, int ldvr,
+                                DoubleDataBlock rconde, DoubleDataBlock rcondv)
+    {
+      // This work buffer holds 2 * (n + 1) doubles. For n = 4 that is 10.
+      int length = 2 * (n + 1);
+      double[] work = new double[length];
+      Int32 ilo, ihi;
+
+      double[] rwork = new double[n];
+      double abnrm;
+      Int32 geevInfo;
+
+      fixed (DoubleComplex* _a = &a.Data[a.Offset])
+      {
+        fixed (DoubleComplex* _w = &w.Data[w.Offset])
+        {
+          fixed (DoubleComplex* _vr = &vr.Data[vr.Offset])
+          {
+            fixed (DoubleComplex* _vl = &vl.Data[vl.Offset])
+            {
+              fixed (double* _rconde = &rconde.Data[rconde.Offset])
+              {
+                fixed (double* _rcondv = &rcondv.Data[rcondv.Offset])
+                {
+                  fixed (double* _work = &work[0])
+                  {
+                    fixed (double* _rwork = &rwork[0])
+                    {
+                      zgeevx(&balance, &jobvl, &jobvr, &sense,
+                                        &n, _a, &lda, _w, _vl, &ldvl, _vr,
+                                        &ldvr, &ilo, &ihi, _rwork, &abnrm,
+                                        _rconde, _rcondv, _work, &length, &geevInfo);
+
+                      // A negative status names the bad argument and passes through unchanged,
+                      // before any compaction of w is done.
+                      if (geevInfo < 0)
+                      {
+                        return geevInfo;
+                      }
+
+                      if (geevInfo > 0)
+                      {
+                        // ?GEEVX reports a positive info as one-based: elements info through n-1
+                        // of w (zero-based) hold the eigenvalues that converged. Those n - info
+                        // values are moved down to start at zero-based index ilo - 1 past the
+                        // block offset. For example, with n = 5, info = 3 and ilo = 1, w[3..4] is
+                        // copied to w[0..1].
+                        for (int j = 0, r = w.Offset + geevInfo, s = w.Offset + ilo - 1; j < n - geevInfo; ++j)
+                        {
+                          w.Data[s + j] = w.Data[r + j];
+                        }
+
+                        // The count returned is ilo - 1 + n - info, which is the number of leading
+                        // entries of w the caller may read. In the example above, 0 + 5 - 3 gives
+                        // 3.
+                        return ilo - 1 + n - geevInfo;
+                      }
+                      return geevInfo;
+                    }
+                  }
+                }
+              }
+            }
+          }
+        }
+      }
+    }
+
+    /// <summary>
+    /// Computes selected eigenvalues and, optionally, eigenvectors of a Hermitian
+    /// matrix in packed storage.
+    /// </summary>
+    /// <param name="jobz">[ 'N'  /  'V' ] Default: jobz = "V".
+    /// =N:No vectors should be computed.
+    /// =V:Eigenvectors should be computed.</param>
+    /// <param name="range">Which eigenvalues are to be found.</param>
+    /// <param name="n">The order of the matrix A.  <code>n &gt;= 0</code>.</param>
+    /// <param name="ap">A <see cref="NMath.Core.DoubleComplexDataBlock"/>
+    /// of length <c>n * (n + 1) /2)</c> containing the packed upper triangular
+    /// part of matrix A.</param>
+    /// <param name="vl">Lower bound of the interval to be searched for eigenvalues,
+    /// if <c>range = 'V'</c>.</param>
+    /// <param name="vu">Upper bound of the interval to be searched for eigenvalues,
+    /// if <c>range = 'V'</c>.</param>
+    /// <param name="il">Index of smallest eigenvalue, if <code>range = 'I'</code>.</param>
+    /// <param name="iu">Index of largest eigenvalue, if <c>range = 'I'</c>.  The
+    /// <code>i</code>th largest eigenvalue <code>1 &lt;= il &lt;= iu &lt;= n</code>.</param>
+    /// <param name="abstol">The absolute error tolerance for the eigenvalues.</param>
+    /// <param name="w">A <see cref="NMath.Core.DoubleDataBlock"/>
+    /// of length <code>n</code>.  The eigenvalues of matrix A.</param>
+    /// <param name="z">A <see cref="NMath.Core.DoubleComplexDataBlock"/>
+    /// of dimension <code>ldz * m</code>.</param>
+    /// <param name="ldz">The leading dimension for the array of eigenvectors
+    /// <paramref name="z"/>.  <code>ldz</code> &gt;= 1, and if
+    /// <code>ldz &gt; 1</code>, <code>ldz &gt;= n</code>.</param>
+    /// <param name="ifail">A <see cref="System.Int32"/>[] of length <code>n</code>.
+    /// </param>
+    /// <returns>Returns 0
+    /// if there are no errors.</returns>
+    /// <remarks>The underlying LAPACK routine is ZHPEVX in this wrapper.</remarks>
+    public int SymmetricPackedEigDecomp(
+            char jobz, char range, int n, DoubleComplexDataBlock ap,
+            double vl, double vu, int il, int iu, double abstol,
+            DoubleDataBlock w, DoubleComplexDataBlock z, int ldz, int[] ifail)
+    {
+      // Workspace sizes are 5n integers and 7n reals, and ifail must hold n entries.
+      int[] iwork = new int[5 * n];
+      double[] rwork = new double[7 * n];
+      int m, info;
+      char _uplo = 'U';
+      fixed (DoubleComplex* _ap = &ap.Data[ap.Offset])
+      {
+        fixed (DoubleComplex* _z = &z.Data[z.Offset])
+        {
+          fixed (double* _w = &w.Data[w.Offset])
+          {
+            fixed (double* _rwork = &rwork[0])
+            {
+              fixed (int* _ifail = &ifail[0], _iwork = &iwork[0])
+              {
+                hpevx(&jobz, &range, &_uplo, &n, _ap,
+                      &vl, &vu, &il, &iu, &abstol, &m,
+                      _w, _z, &ldz, _rwork, _iwork, _ifail,
+                      &info);
+              }
+              // The number of eigenvalues found, m, is not returned. Only the status is.
+              return info;
+            }
+          }
+        }
+      }
+    }
+
+
+
+    public void LowerTriangularProduct(int n, DoubleComplexDataBlock ap,
+                                        int incap, DoubleComplexDataBlock x, int incx,
+                                        DoubleComplexDataBlock y)
+    {
+      fixed (DoubleComplex* _y = &y.Data[y.Offset])
+      {
+        int _incap;
+        int _incx;
+        int _incy = 1;
+        int rowStart = 0;
+        int k = 0;
+        // Row k of the packed lower triangle has k + 1 entries, and each y element is a dot
+        // product of that row with x. The increment passed as _incy also serves as the element
+        // count, so it is 1 on the first row and grows by one on each row.
+        for (DoubleComplex* y0 = _y; k < n; ++y0, ++_incy, ++k)
+        {
+          // The start of row k in packed storage is 0 + 1 + ... + k. The running sum gives 0, 1,
+          // 3, 6 for k = 0 to 3, so row 3 starts at packed element 6.
+          rowStart += k;
+          // The first packed element of the row is resolved for the stride incap. Passing the row
+          // length lets DotNetBlas.AdjustVectorOffset handle a negative stride.
+          _incap = DotNetBlas.AdjustVectorOffset(_incy, incap, ap.Offset + rowStart * incap);
+          // x is always read from its first logical element, with only the length and stride
+          // affecting where that element lies.
+          _incx = DotNetBlas.AdjustVectorOffset(_incy, incx, x.Offset);
+          fixed (DoubleComplex* _x = &x.Data[_incx],
+                  _ap = &ap.Data[_incap])
+          {
+            // The unconjugated dot product is used. Its count argument is _incy, the current row
+            // length.
+            dotu(y0, &_incy, _ap, &incap, _x, &incx);
+          }
+        }
+      }
+    }
+
+    public void PackedMakeDiagonalReal(int n, DoubleComplexDataBlock m, int incm)
+    {
+      fixed (DoubleComplex* _m = &m.Data[m.Offset])
+      {
+        DoubleComplex* _md = _m;
+
+        // for each row along the diagonal...
+        for (int i = 0; i < n; _md += (i + 2) * incm, ++i)
+        {
+          // set the imaginary parts of the diagonal to 0
+          _md->Imag = 0;
+        }
+      }
+    }
+
+    /// <summary>
+    /// Set the (complex) diagonal of the Hermitian matrix in <c>m</c> to be real.
+    /// </summary>
+    /// <param name="n">The number of rows and columns in the square matrix.</param>
+    /// <param name="m">The <see cref="DoubleComplexDataBlock"/> holding the square
+    /// matrix data.</param>
+    /// <param name="incm">The stride of the element's of <paramref name="m"/> data array.
+    /// </param>
+    /// <param name="hb">The number of subdiagonals.</param>
+    public void BandedMakeDiagonalReal(int n, DoubleComplexDataBlock m, int incm, int hb)
+    {
+      fixed (DoubleComplex* _m = &m.Data[m.Offset])
+      {
+        DoubleComplex* _md = _m;
+
+        // fast forward to the diagonal...
+        _md += hb * incm;
+
+        // for each row along the diagonal...
+        for (int i = 0; i < n; ++i, _md += (hb + 1) * incm)
+        {
+          // set the imaginary part of the diagonal to 0
+          _md->Imag = 0;
+        }
+      }
+    }
+
+    //--------------------------------------------------------------------
+    // TriDiagonal Fact
+    // --------------------------------------------------------------------
+    /// <summary>
+    /// Computes an LU factorization of a Hermitian tridiagonal matrix <code>A</code>,
+    /// using partial pivoting with row interchanges.
+    /// </summary>
+    /// <param name="n">The number of rows and columns in the matrix.</param>
+    /// <param name="dl">A <see cref="NMath.Core.DoubleComplexDataBlock"/> containing
+    /// the lower diagonal of the matrix.</param>
+    /// <param name="d">A <see cref="NMath.Core.DoubleComplexDataBlock"/> containing
+    /// the main diagonal of the matrix.</param>
+    /// <param name="du">A <see cref="NMath.Core.DoubleComplexDataBlock"/> containing
+    /// the upper diagonal of the matrix.</param>
+    /// <param name="du2">A <see cref="NMath.Core.DoubleComplexDataBlock"/> containing
+    /// the superdiagonal of the matrix.</param>
+    /// <param name="ipvt">An <see cref="System.Int32"/> array containing then pivot indices,
+    /// such that <code>i</code>th row was interchanged with the <code>ipvt</code>th row.
+    /// </param>
+    /// <returns>The return value, <c>info</c>, indicates the success of the LAPACK routine.
+    /// A value of 0 indicates a successful return; <c>i &gt; 0</c> indicates <c>u(i,i)</c>
+    /// is exactly 0 (so the matrix <code>A</code> is singular and the factorization is
+    /// never used for a solution); <c>i &lt; 0</c> indicates the <c>i</c>th function
+    /// argument is had an illegal value.</returns>
+    /// <remarks>> This function is the the interface to the equivalent LAPACK
+    /// function <c>ZGTTRF</c>.  For detailed
+    /// information about the function argumentation and the underlying
+    /// algorithm, please refer to the LAPACK documentation.</remarks>
+    public int TriDiagLUFact(int n, DoubleComplexDataBlock dl, DoubleComplexDataBlock d,
+                             DoubleComplexDataBlock du, DoubleComplexDataBlock du2,
+                             Int32[] ipvt)
+    {
+      fixed (DoubleComplex* _dl = &dl.Data[dl.Offset])
+        fixed (DoubleComplex* _d = &d.Data[d.Offset])
+          fixed (DoubleComplex* _du = &du.Data[du.Offset])
+            fixed (DoubleComplex* _du2 = &du2.Data[du2.Offset])
+              fixed (Int32* _ipvt = &ipvt[0])
+              {
+
+                Int32 _info;
+
+                gttrf(&n, _dl, _d, _du, _du2, _ipvt, &_info);
+
+                DotNetBlas.AdjustIndicesDown(ipvt);
+
+                return _info;
+              }
+    }
+
+    //--------------------------------------------------------------------
+    // SolveTriDiag
+    //-------------------------------------------------------------------
+    /// <summary>
+    /// Solves a general tridiagonal system of linear equations <code>AX = B</code>.
+    /// </summary>
+    /// <param name="n">The number of rows and columns in the matrix <code>A</code>.</param>
+    /// <param name="nrhs">The number of right hand side vectors.</param>
+    /// <param name="dl">A <see cref="NMath.Core.DoubleComplexDataBlock"/> containing
+    /// the lower diagonal of the matrix.</param>
+    /// <param name="d">A <see cref="NMath.Core.DoubleComplexDataBlock"/> containing
+    /// the main diagonal of the matrix.</param>
+    /// <param name="du">A <see cref="NMath.Core.DoubleComplexDataBlock"/> containing
+    /// the upper diagonal of the matrix.</param>
+    /// <param name="du2">A <see cref="NMath.Core.DoubleComplexDataBlock"/> containing
+    /// the superdiagonal of the matrix.</param>
+    /// <param name="ipvt">An <see cref="System.Int32"/> array containing then pivot indices,
+    /// such that <code>i</code>th row was interchanged with the <code>ipvt</code>th row.
+    /// </param>
+    /// <param name="b">Upon entering, <code>B</code> contains the right hand side matrix,
+    /// <code>m * nrhs</code>.  On a successful return, <code>B</code> is overwritten with
+    /// the solution matrix <code>X</code>.</param>
+    /// <param name="ldb">The leading dimension of <paramref name="b"/>.</param>
+    /// <returns>The return value, <c>info</c>, indicates the success of the LAPACK routine.
+    /// A value of 0 indicates a successful return; <c>&lt; 0</c> indicates the <c>info</c>th
+    /// argument had an illgeal value.</returns>
+    /// <remarks>> This function is the the interface to the equivalent LAPACK
+    /// function <c>ZGTTRS</c>.  For detailed
+    /// information about the function argumentation and the underlying
+    /// algorithm, please refer to the LAPACK documentation.</remarks>
+    public int SolveTriDiagFromLUFact(int n, int nrhs, DoubleComplexDataBlock dl,
+                                      DoubleComplexDataBlock d, DoubleComplexDataBlock du,
+                                      DoubleComplexDataBlock du2, Int32[] ipvt,
+                                      DoubleComplexDataBlock b, int ldb)
+    {
+      // Adjust the pivot indices back up for next LAPACK call
+      DotNetBlas.AdjustIndicesUp(ipvt);
+
+      fixed (DoubleComplex* _dl = &dl.Data[dl.Offset])
+        fixed (DoubleComplex* _d = &d.Data[d.Offset])
+          fixed (DoubleComplex* _du = &du.Data[du.Offset])
+            fixed (DoubleComplex* _du2 = &du2.Data[du2.Offset])
+              fixed (DoubleComplex* _b = &b.Data[b.Offset])
+                fixed (Int32* _ipvt = &ipvt[0])
+                {
+                  Int32 _info;
+
+                  char _transp = 'N';
+
+                  gttrs(&_transp, &n, &nrhs, _dl, _d, _du, _du2,
+                        _ipvt, _b, &ldb, &_info);
+
+                  DotNetBlas.AdjustIndicesDown(ipvt);
+
+                  return _info;
+                }
+    }
+
+    //--------------------------------------------------------------------
+    // ConditionNumber
+    //--------------------------------------------------------------------
+    /// <summary>
+    /// Calculates the reciprocal of the condition number of a real general
+    /// tridiagonal matrix using the LU matrix factorization computed by
+    /// <see cref="NMath.Kernel.MatrixDotNetBlas.TriDiagLUFact"/>.
+    /// </summary>
+    /// <param name="norm">
+    /// Indicates the norm to use in calculating the condition number.  A value of '1'
+    /// or 'O' indicates that the 1-norm is used.
+    /// </param>
+    /// <param name="n">The number of rows and columns in the tridiagonal matrix.</param>
+    /// <param name="dl">A <see cref="NMath.Core.DoubleComplexDataBlock"/> containing the
+    /// lower diagonal of the matrix as computed by 
+    /// <see cref="NMath.Kernel.MatrixDotNetBlas.TriDiagLUFact"/>.
+    /// </param>
+    /// <param name="d">A <see cref="NMath.Core.DoubleComplexDataBlock"/> containing the
+    /// main diagonal of the matrix as computed by 
+    /// <see cref="NMath.Kernel.MatrixDotNetBlas.TriDiagLUFact"/>.
+    /// </param>
+    /// <param name="du">A <see cref="NMath.Core.DoubleComplexDataBlock"/> containing the
+    /// the upper diagonal of the matrix as computed by 
+    /// <see cref="NMath.Kernel.MatrixDotNetBlas.TriDiagLUFact"/>.
+    /// </param>
+    /// <param name="du2">A <see cref="NMath.Core.DoubleComplexDataBlock"/> containing the
+    /// second upper diagonal of the matrix as computed by 
+    /// <see cref="NMath.Kernel.MatrixDotNetBlas.TriDiagLUFact"/>.
+    /// </param>
+    /// <param name="ipvt">
+    /// An <see cref="System.Int32"/> array containing then pivot indices as computed by
+    /// <see cref="NMath.Kernel.MatrixDotNetBlas.TriDiagLUFact"/>.
+    /// </param>
+    /// <param name="anorm">
+    /// The <c>1</c>-norm of the <b>original</b> matrix.
+    /// </param>
+    /// <remarks>This function is the the interface to the equivalent LAPACK
+    /// function <c>ZGTCON</c>.  For detailed information about the function
+    /// argumentation and the underlying code, please refer to the LAPACK
+    /// documentation.
+    /// </remarks>
+    public double CondNumberFromTriDiagLU(char norm, int n,
+                                          DoubleComplexDataBlock dl, DoubleComplexDataBlock d,
+                                          DoubleComplexDataBlock du, DoubleComplexDataBlock du2,
+                                          Int32[] ipvt, double anorm)
+    {
+
+      // Adjust the pivot indices back up for next LAPACK call
+      DotNetBlas.AdjustIndicesUp(ipvt);
+      Int32 _info;
+      double _rcond;
+
+      fixed (Int32* _ipvt = &ipvt[0])
+        fixed (DoubleComplex* _dl = &dl.Data[dl.Offset])
+          fixed (DoubleComplex* _d = &d.Data[d.Offset])
+            fixed (DoubleComplex* _du = &du.Data[du.Offset])
+              fixed (DoubleComplex* _du2 = &du2.Data[du2.Offset])
+              {
+                gtcon(&norm, &n, _dl, _d, _du, _du2, _ipvt,
+                      &anorm, &_rcond, &_info);
+                DotNetBlas.AdjustIndicesDown(ipvt);
+
+                return (_info < 0) ? _info : _rcond;
+              }
+    }
+
+    public int SymPDTriDiagFact(int n, DoubleDataBlock d, DoubleComplexDataBlock e)
+    {
+      fixed (double* _d = &d.Data[d.Offset])
+        fixed (DoubleComplex* _e = &e.Data[e.Offset])
+        {
+          Int32 _info;
+
+          pttrf(&n, _d, _e, &_info);
+          return _info;
+        }
+    }
+
+    public int SolveSymPDTriDiagFromFact(int n, int nrhs, DoubleDataBlock d,
+                                          DoubleComplexDataBlock e, DoubleComplexDataBlock b, int ldb)
+    {
+      fixed (double* _d = &d.Data[d.Offset])
+        fixed (DoubleComplex* _e = &e.Data[e.Offset])
+          fixed (DoubleComplex* _b = &b.Data[b.Offset])
+          {
+            Int32 _info;
+            // The routine takes 'L' to read e as the subdiagonal of the ?PTTRF factor.
+            char _uplo = 'L';
+
+            pttrs(&_uplo, &n, &nrhs, _d, _e, _b, &ldb, &_info);
+
+            return _info;
+          }
+    }
+
+    public double CondNumberFromSymPDTriDiagFact(int n, DoubleDataBlock d,
+                                                  DoubleComplexDataBlock e, double anorm)
+    {
+      double[] work = new double[n];
+      fixed (double* _d = &d.Data[d.Offset])
+        fixed (double* _work = &work[0])
+          fixed (DoubleComplex* _e = &e.Data[e.Offset])
+          {
+            Int32 _info;
+            double _rcond;
+
+            ptcon(&n, _d, _e, &anorm, &_rcond, _work, &_info);
+            // A negative info is returned in place of rcond.
+            return (_info < 0) ? _info : _rcond;
+          }
+    }
+
+    public int SymPDFact(int n, DoubleComplexDataBlock ap)
+    {
+      fixed (DoubleComplex* _ap = &ap.Data[ap.Offset])
+      {
+        Int32 _info;
+        char _uplo = 'U';
+
+        pptrf(&_uplo, &n, _ap, &_info);
+        return _info;
+      }
+    }
+
+    public int SolveSymPDFromFact(int n, int nrhs, DoubleComplexDataBlock ap,
+                                   DoubleComplexDataBlock b, int ldb)
+    {
+      fixed (DoubleComplex* _ap = &ap.Data[ap.Offset])
+        fixed (DoubleComplex* _b = &b.Data[b.Offset])
+        {
+          Int32 _info;
+          char _uplo = 'U';
+
+          pptrs(&_uplo, &n, &nrhs, _ap, _b, &ldb, &_info);
+          return _info;
+        }
+    }
+
     /// <summary>
     /// Estimates the reciprocal condition number from a packed Cholesky factor whose upper triangle
     /// is stored column by column. The result is rcond when it succeeds, or the negative info code
@@ -758,205 +1245,6 @@ namespace CenterSpace.NMath.Kernel
           &info);
       
       return (info < 0 ? -info : rcond);
-    }
-
-    /// <summary>
-    /// The single-precision helpers below forward their pointers unchanged to the native entry
-    /// points. All arguments are passed by pointer, following the Fortran calling convention.
-    /// </summary>
-    private static unsafe void SingleExpertSolve(
-      char*  fact,
-      char*  trans,
-      char*  uplo,
-      char*  equed,
-      int*   n,
-      float* a,
-      int*   lda,
-      float* af,
-      float* rowScale,
-      float* colScale,
-      int*   ldaf,
-      float* b,
-      int*   ldb,
-      int*   ipiv,
-      int*   nrhs,
-      float* x,
-      float* rcond,
-      float* ferr,
-      float* berr,
-      float* work,
-      int*   lwork,
-      int*   iwork,
-      int*   info)
-    {
-      NativeSingleExpertSolve(
-        fact,
-        trans,
-        uplo,
-        equed,
-        n,
-        a,
-        lda,
-        af,
-        rowScale,
-        colScale,
-        ldaf,
-        b,
-        ldb,
-        ipiv,
-        nrhs,
-        x,
-        rcond,
-        ferr,
-        berr,
-        work,
-        lwork,
-        iwork,
-        info);
-    }
-
-    private static unsafe void SingleBandedSolveCore(
-      char*  trans,
-      char*  norm,
-      int*   n,
-      int*   kl,
-      int*   ku,
-      float* ab,
-      int*   ldab,
-      float* b,
-      int*   ldb,
-      int*   info)
-    {
-      NativeSingleBandedSolveCore(
-        trans,
-        norm,
-        n,
-        kl,
-        ku,
-        ab,
-        ldab,
-        b,
-        ldb,
-        info);
-    }
-
-    private static unsafe void SingleGeneralizedSvdDriver(
-      char*  jobu,
-      char*  jobv,
-      char*  jobq,
-      int*   n,
-      float* a,
-      float* b,
-      float* alpha,
-      int*   lda,
-      int*   ldb,
-      float* beta,
-      int*   m,
-      float* u,
-      float* v,
-      int*   ldu,
-      float* work,
-      int*   lwork,
-      int*   iwork,
-      int*   info)
-    {
-      NativeSingleGeneralizedSvdDriver(
-        jobu,
-        jobv,
-        jobq,
-        n,
-        a,
-        b,
-        alpha,
-        lda,
-        ldb,
-        beta,
-        m,
-        u,
-        v,
-        ldu,
-        work,
-        lwork,
-        iwork,
-        info);
-    }
-
-    private static unsafe void SingleSolveTriangularPacked(
-      char*  uplo,
-      char*  trans,
-      char*  diag,
-      int*   n,
-      float* ap,
-      float* x,
-      int*   incx)
-    {
-      NativeSingleSolveTriangularPacked(uplo, trans, diag, n, ap, x, incx);
-    }
-
-    private static unsafe void SingleVectorScale(
-      int*   n,
-      float* alpha,
-      float* x,
-      int*   incx,
-      float* y,
-      int*   incy)
-    {
-      NativeSingleVectorScale(n, alpha, x, incx, y, incy);
-    }
-
-    private static unsafe void SingleSymmetricRefine(
-      char*  uplo,
-      int*   n,
-      float* alpha,
-      float* ap,
-      float* x,
-      int*   incx,
-      float* beta,
-      float* y,
-      int*   incy)
-    {
-      NativeSingleSymmetricRefine(uplo, n, alpha, ap, x, incx, beta, y, incy);
-    }
-
-    private static unsafe void SingleBandedRefine(
-      char*  trans,
-      int*   m,
-      int*   n,
-      int*   kl,
-      int*   ku,
-      float* alpha,
-      float* a,
-      int*   lda,
-      float* x,
-      int*   incx,
-      float* beta,
-      float* y,
-      int*   incy)
-    {
-      NativeSingleBandedRefine(
-        trans,
-        m,
-        n,
-        kl,
-        ku,
-        alpha,
-        a,
-        lda,
-        x,
-        incx,
-        beta,
-        y,
-        incy);
-    }
-
-    private static unsafe float SingleConditionEstimate(
-      int*   n,
-      float* x,
-      int*   incx,
-      float* y,
-      int*   incy)
-    {
-      return NativeSingleConditionEstimate(n, x, incx, y, incy);
     }
   }
 }

@@ -1152,5 +1152,204 @@ namespace CenterSpace.NMath.Kernel
                   }
       }
     }
+
+    /// <summary>
+    /// The single-precision helpers below forward their pointers unchanged to the native entry
+    /// points. All arguments are passed by pointer, following the Fortran calling convention.
+    /// </summary>
+    private static unsafe void SingleExpertSolve(
+      char*  fact,
+      char*  trans,
+      char*  uplo,
+      char*  equed,
+      int*   n,
+      float* a,
+      int*   lda,
+      float* af,
+      float* rowScale,
+      float* colScale,
+      int*   ldaf,
+      float* b,
+      int*   ldb,
+      int*   ipiv,
+      int*   nrhs,
+      float* x,
+      float* rcond,
+      float* ferr,
+      float* berr,
+      float* work,
+      int*   lwork,
+      int*   iwork,
+      int*   info)
+    {
+      NativeSingleExpertSolve(
+        fact,
+        trans,
+        uplo,
+        equed,
+        n,
+        a,
+        lda,
+        af,
+        rowScale,
+        colScale,
+        ldaf,
+        b,
+        ldb,
+        ipiv,
+        nrhs,
+        x,
+        rcond,
+        ferr,
+        berr,
+        work,
+        lwork,
+        iwork,
+        info);
+    }
+
+    private static unsafe void SingleBandedSolveCore(
+      char*  trans,
+      char*  norm,
+      int*   n,
+      int*   kl,
+      int*   ku,
+      float* ab,
+      int*   ldab,
+      float* b,
+      int*   ldb,
+      int*   info)
+    {
+      NativeSingleBandedSolveCore(
+        trans,
+        norm,
+        n,
+        kl,
+        ku,
+        ab,
+        ldab,
+        b,
+        ldb,
+        info);
+    }
+
+    private static unsafe void SingleGeneralizedSvdDriver(
+      char*  jobu,
+      char*  jobv,
+      char*  jobq,
+      int*   n,
+      float* a,
+      float* b,
+      float* alpha,
+      int*   lda,
+      int*   ldb,
+      float* beta,
+      int*   m,
+      float* u,
+      float* v,
+      int*   ldu,
+      float* work,
+      int*   lwork,
+      int*   iwork,
+      int*   info)
+    {
+      NativeSingleGeneralizedSvdDriver(
+        jobu,
+        jobv,
+        jobq,
+        n,
+        a,
+        b,
+        alpha,
+        lda,
+        ldb,
+        beta,
+        m,
+        u,
+        v,
+        ldu,
+        work,
+        lwork,
+        iwork,
+        info);
+    }
+
+    private static unsafe void SingleSolveTriangularPacked(
+      char*  uplo,
+      char*  trans,
+      char*  diag,
+      int*   n,
+      float* ap,
+      float* x,
+      int*   incx)
+    {
+      NativeSingleSolveTriangularPacked(uplo, trans, diag, n, ap, x, incx);
+    }
+
+    private static unsafe void SingleVectorScale(
+      int*   n,
+      float* alpha,
+      float* x,
+      int*   incx,
+      float* y,
+      int*   incy)
+    {
+      NativeSingleVectorScale(n, alpha, x, incx, y, incy);
+    }
+
+    private static unsafe void SingleSymmetricRefine(
+      char*  uplo,
+      int*   n,
+      float* alpha,
+      float* ap,
+      float* x,
+      int*   incx,
+      float* beta,
+      float* y,
+      int*   incy)
+    {
+      NativeSingleSymmetricRefine(uplo, n, alpha, ap, x, incx, beta, y, incy);
+    }
+
+    private static unsafe void SingleBandedRefine(
+      char*  trans,
+      int*   m,
+      int*   n,
+      int*   kl,
+      int*   ku,
+      float* alpha,
+      float* a,
+      int*   lda,
+      float* x,
+      int*   incx,
+      float* beta,
+      float* y,
+      int*   incy)
+    {
+      NativeSingleBandedRefine(
+        trans,
+        m,
+        n,
+        kl,
+        ku,
+        alpha,
+        a,
+        lda,
+        x,
+        incx,
+        beta,
+        y,
+        incy);
+    }
+
+    private static unsafe float SingleConditionEstimate(
+      int*   n,
+      float* x,
+      int*   incx,
+      float* y,
+      int*   incy)
+    {
+      return NativeSingleConditionEstimate(n, x, incx, y, incy);
+    }
   }
 }
