@@ -105,25 +105,25 @@ namespace CenterSpace.NMath.Kernel
     // The single-precision helpers' native routines.
 
     [DllImport( NMATH_LAPACK_DLL, EntryPoint = "sgeevx_" )]
-    private static extern unsafe void NativeSingleExpertSolve( char* balanc, char* jobvl, char* jobvr, char* sense, int* n, float* a, int* lda, float* wr, float* wi, float* vl, int* ldvl, float* vr, int* ldvr, int* ilo, int* ihi, float* scale, float* abnrm, float* rconde, float* rcondv, float* work, int* lwork, int* iwork, int* info );
+    private static extern unsafe void NativeSingleGeneralEigExpert( char* balanc, char* jobvl, char* jobvr, char* sense, int* n, float* a, int* lda, float* wr, float* wi, float* vl, int* ldvl, float* vr, int* ldvr, int* ilo, int* ihi, float* scale, float* abnrm, float* rconde, float* rcondv, float* work, int* lwork, int* iwork, int* info );
 
     [DllImport( NMATH_LAPACK_DLL, EntryPoint = "sspevx_" )]
-    private static extern unsafe void NativeSingleGeneralizedSvdDriver( char* jobz, char* range, char* uplo, int* n, float* ap, float* vl, float* vu, int* il, int* iu, float* abstol, int* m, float* w, float* z, int* ldz, float* work, int* iwork, int* ifail, int* info );
+    private static extern unsafe void NativeSinglePackedSymmetricEigExpert( char* jobz, char* range, char* uplo, int* n, float* ap, float* vl, float* vu, int* il, int* iu, float* abstol, int* m, float* w, float* z, int* ldz, float* work, int* iwork, int* ifail, int* info );
 
     [DllImport( NMATH_LAPACK_DLL, EntryPoint = "sgbmv_" )]
-    private static extern unsafe void NativeSingleBandedRefine( char* trans, int* m, int* n, int* kl, int* ku, float* alpha, float* a, int* lda, float* x, int* incx, float* beta, float* y, int* incy );
+    private static extern unsafe void NativeSingleBandedProduct( char* trans, int* m, int* n, int* kl, int* ku, float* alpha, float* a, int* lda, float* x, int* incx, float* beta, float* y, int* incy );
 
     [DllImport( NMATH_LAPACK_DLL, EntryPoint = "stpsv_" )]
     private static extern unsafe void NativeSingleSolveTriangularPacked( char* uplo, char* trans, char* diag, int* n, float* ap, float* x, int* incx );
 
     [DllImport( NMATH_LAPACK_DLL, EntryPoint = "sspmv_" )]
-    private static extern unsafe void NativeSingleSymmetricRefine( char* uplo, int* n, float* alpha, float* ap, float* x, int* incx, float* beta, float* y, int* incy );
+    private static extern unsafe void NativeSinglePackedSymmetricProduct( char* uplo, int* n, float* alpha, float* ap, float* x, int* incx, float* beta, float* y, int* incy );
 
     [DllImport( NMATH_LAPACK_DLL, EntryPoint = "saxpy_" )]
-    private static extern unsafe void NativeSingleVectorScale( int* n, float* alpha, float* x, int* incx, float* y, int* incy );
+    private static extern unsafe void NativeSingleScaledVectorAdd( int* n, float* alpha, float* x, int* incx, float* y, int* incy );
 
     [DllImport( NMATH_LAPACK_DLL, EntryPoint = "sdot_" )]
-    private static extern unsafe float NativeSingleConditionEstimate( int* n, float* x, int* incx, float* y, int* incy );
+    private static extern unsafe float NativeSingleDotProduct( int* n, float* x, int* incx, float* y, int* incy );
 
     [DllImport( NMATH_LAPACK_DLL )]
     private static extern unsafe void NativeSingleBandedSolveCore( char* trans, char* norm, int* n, int* kl, int* ku, float* ab, int* ldab, float* b, int* ldb, int* info );

@@ -53,7 +53,7 @@ namespace CenterSpace.NMath.Kernel
                       fixed ( float* pwork = &work[0] )
                         fixed ( float* pscale = &scale[0] )
                           fixed ( int* piwork = &iwork[0] )
-                            SingleExpertSolve( &balance, &jobvl, &jobvr, &sense,
+                            SingleGeneralEigExpert( &balance, &jobvl, &jobvr, &sense,
                               &n, pa, &lda,
                               pwr, pwi,
                               pvl, &ldvl, pvr, &ldvr, 
@@ -157,7 +157,7 @@ namespace CenterSpace.NMath.Kernel
               fixed ( float* pwork = &work[0] )
                 fixed ( int* pifail = &ifail[0] )
                   fixed ( int* piwork = &iwork[0] )
-                    SingleGeneralizedSvdDriver( &jobz, &range, &UPLO, &n, pap, &vl, &vu, &il, &iu, 
+                    SinglePackedSymmetricEigExpert( &jobz, &range, &UPLO, &n, pap, &vl, &vu, &il, &iu, 
                       &abstol, &m, pw, pz, &ldz, 
                       pwork, piwork, pifail, &rc );
       }
@@ -1157,51 +1157,51 @@ namespace CenterSpace.NMath.Kernel
     /// The single-precision helpers below forward their pointers unchanged to the native entry
     /// points. All arguments are passed by pointer, following the Fortran calling convention.
     /// </summary>
-    private static unsafe void SingleExpertSolve(
-      char*  fact,
-      char*  trans,
-      char*  uplo,
-      char*  equed,
+    private static unsafe void SingleGeneralEigExpert(
+      char*  balanc,
+      char*  jobvl,
+      char*  jobvr,
+      char*  sense,
       int*   n,
       float* a,
       int*   lda,
-      float* af,
-      float* rowScale,
-      float* colScale,
-      int*   ldaf,
-      float* b,
-      int*   ldb,
-      int*   ipiv,
-      int*   nrhs,
-      float* x,
-      float* rcond,
-      float* ferr,
-      float* berr,
+      float* wr,
+      float* wi,
+      float* vl,
+      int*   ldvl,
+      float* vr,
+      int*   ldvr,
+      int*   ilo,
+      int*   ihi,
+      float* scale,
+      float* abnrm,
+      float* rconde,
+      float* rcondv,
       float* work,
       int*   lwork,
       int*   iwork,
       int*   info)
     {
-      NativeSingleExpertSolve(
-        fact,
-        trans,
-        uplo,
-        equed,
+      NativeSingleGeneralEigExpert(
+        balanc,
+        jobvl,
+        jobvr,
+        sense,
         n,
         a,
         lda,
-        af,
-        rowScale,
-        colScale,
-        ldaf,
-        b,
-        ldb,
-        ipiv,
-        nrhs,
-        x,
-        rcond,
-        ferr,
-        berr,
+        wr,
+        wi,
+        vl,
+        ldvl,
+        vr,
+        ldvr,
+        ilo,
+        ihi,
+        scale,
+        abnrm,
+        rconde,
+        rcondv,
         work,
         lwork,
         iwork,
@@ -1233,44 +1233,44 @@ namespace CenterSpace.NMath.Kernel
         info);
     }
 
-    private static unsafe void SingleGeneralizedSvdDriver(
-      char*  jobu,
-      char*  jobv,
-      char*  jobq,
+    private static unsafe void SinglePackedSymmetricEigExpert(
+      char*  jobz,
+      char*  range,
+      char*  uplo,
       int*   n,
-      float* a,
-      float* b,
-      float* alpha,
-      int*   lda,
-      int*   ldb,
-      float* beta,
+      float* ap,
+      float* vl,
+      float* vu,
+      int*   il,
+      int*   iu,
+      float* abstol,
       int*   m,
-      float* u,
-      float* v,
-      int*   ldu,
+      float* w,
+      float* z,
+      int*   ldz,
       float* work,
-      int*   lwork,
       int*   iwork,
+      int*   ifail,
       int*   info)
     {
-      NativeSingleGeneralizedSvdDriver(
-        jobu,
-        jobv,
-        jobq,
+      NativeSinglePackedSymmetricEigExpert(
+        jobz,
+        range,
+        uplo,
         n,
-        a,
-        b,
-        alpha,
-        lda,
-        ldb,
-        beta,
+        ap,
+        vl,
+        vu,
+        il,
+        iu,
+        abstol,
         m,
-        u,
-        v,
-        ldu,
+        w,
+        z,
+        ldz,
         work,
-        lwork,
         iwork,
+        ifail,
         info);
     }
 
@@ -1286,7 +1286,7 @@ namespace CenterSpace.NMath.Kernel
       NativeSingleSolveTriangularPacked(uplo, trans, diag, n, ap, x, incx);
     }
 
-    private static unsafe void SingleVectorScale(
+    private static unsafe void SingleScaledVectorAdd(
       int*   n,
       float* alpha,
       float* x,
@@ -1294,10 +1294,10 @@ namespace CenterSpace.NMath.Kernel
       float* y,
       int*   incy)
     {
-      NativeSingleVectorScale(n, alpha, x, incx, y, incy);
+      NativeSingleScaledVectorAdd(n, alpha, x, incx, y, incy);
     }
 
-    private static unsafe void SingleSymmetricRefine(
+    private static unsafe void SinglePackedSymmetricProduct(
       char*  uplo,
       int*   n,
       float* alpha,
@@ -1308,10 +1308,10 @@ namespace CenterSpace.NMath.Kernel
       float* y,
       int*   incy)
     {
-      NativeSingleSymmetricRefine(uplo, n, alpha, ap, x, incx, beta, y, incy);
+      NativeSinglePackedSymmetricProduct(uplo, n, alpha, ap, x, incx, beta, y, incy);
     }
 
-    private static unsafe void SingleBandedRefine(
+    private static unsafe void SingleBandedProduct(
       char*  trans,
       int*   m,
       int*   n,
@@ -1326,7 +1326,7 @@ namespace CenterSpace.NMath.Kernel
       float* y,
       int*   incy)
     {
-      NativeSingleBandedRefine(
+      NativeSingleBandedProduct(
         trans,
         m,
         n,
@@ -1342,14 +1342,14 @@ namespace CenterSpace.NMath.Kernel
         incy);
     }
 
-    private static unsafe float SingleConditionEstimate(
+    private static unsafe float SingleDotProduct(
       int*   n,
       float* x,
       int*   incx,
       float* y,
       int*   incy)
     {
-      return NativeSingleConditionEstimate(n, x, incx, y, incy);
+      return NativeSingleDotProduct(n, x, incx, y, incy);
     }
   }
 }
