@@ -167,7 +167,7 @@ namespace CenterSpace.NMath.Kernel
         #endregion
         #region IFFTManager Members
 
-        public nint DescriptorHandle
+        public IntPtr DescriptorHandle
         {
             get { return desc_handle_; }
         }
@@ -230,7 +230,7 @@ namespace CenterSpace.NMath.Kernel
             FFTPlacement placement = default( FFTPlacement );
             // Any value other than InPlace, including an unchanged default after a failed query,
             // reports out-of-place.
-            long test = FFT.GetDFTIParameter( desc_handle_, FFTParameter.PlacementOption, ref placement );
+            FFT.GetDFTIParameter( desc_handle_, FFTParameter.PlacementOption, ref placement );
 
             if ( FFTPlacement.InPlace == placement )
             {
@@ -251,9 +251,9 @@ namespace CenterSpace.NMath.Kernel
                 FFT.GetDFTIParameter( desc_handle_, FFTParameter.InputStrides, pair );
                 pair[1] = value;
                 
-                long status = FFT.SetDFTIParameter( desc_handle_, FFTParameter.InputStrides, pair );
+                FFT.SetDFTIParameter( desc_handle_, FFTParameter.InputStrides, pair );
 
-                status = FFT.CommitDFTIConfiguration( desc_handle_ );
+                FFT.CommitDFTIConfiguration( desc_handle_ );
             }
 
             get
@@ -261,7 +261,7 @@ namespace CenterSpace.NMath.Kernel
                 // The query fills the array in place: element 0 is the offset, element 1 the
                 // stride of the first dimension.
                 int[] pair = new int[dimension_ + 1];
-                long status = FFT.GetDFTIParameter( desc_handle_, FFTParameter.InputStrides, pair );
+                FFT.GetDFTIParameter( desc_handle_, FFTParameter.InputStrides, pair );
                 return pair[1];
             }
         }
@@ -277,15 +277,15 @@ namespace CenterSpace.NMath.Kernel
                 FFT.GetDFTIParameter( desc_handle_, FFTParameter.InputStrides, pair );
                 pair[0] = value;
 
-                long status = FFT.SetDFTIParameter( desc_handle_, FFTParameter.InputStrides, pair );
+                FFT.SetDFTIParameter( desc_handle_, FFTParameter.InputStrides, pair );
 
-                status = FFT.CommitDFTIConfiguration( desc_handle_ );
+                FFT.CommitDFTIConfiguration( desc_handle_ );
             }
 
             get
             {
                 int[] pair = new int[dimension_ + 1];
-                long status = FFT.GetDFTIParameter( desc_handle_, FFTParameter.InputStrides, pair );
+                FFT.GetDFTIParameter( desc_handle_, FFTParameter.InputStrides, pair );
                 return pair[0];
             }
         }
@@ -295,16 +295,16 @@ namespace CenterSpace.NMath.Kernel
         {
             set
             {
-                long status = FFT.SetDFTIParameter( desc_handle_, FFTParameter.NumberOfTransforms, value );
+                FFT.SetDFTIParameter( desc_handle_, FFTParameter.NumberOfTransforms, value );
 
-                status = FFT.CommitDFTIConfiguration( desc_handle_ );
+                FFT.CommitDFTIConfiguration( desc_handle_ );
             }
 
             get
             {
                 // Returns -1 if the native query leaves the value unwritten.
                 int count = -1;
-                long status = FFT.GetDFTIParameter( desc_handle_, FFTParameter.NumberOfTransforms, ref count );
+                FFT.GetDFTIParameter( desc_handle_, FFTParameter.NumberOfTransforms, ref count );
                 return count;
             }
         }
@@ -314,15 +314,15 @@ namespace CenterSpace.NMath.Kernel
         {
             set
             {
-                long status = FFT.SetDFTIParameter( desc_handle_, FFTParameter.FwdDistance, value );
+                FFT.SetDFTIParameter( desc_handle_, FFTParameter.FwdDistance, value );
 
-                status = FFT.CommitDFTIConfiguration( desc_handle_ );
+                FFT.CommitDFTIConfiguration( desc_handle_ );
             }
 
             get
             {
                 int count = -1;
-                long status = FFT.GetDFTIParameter( desc_handle_, FFTParameter.FwdDistance, ref count );
+                FFT.GetDFTIParameter( desc_handle_, FFTParameter.FwdDistance, ref count );
                 return count;
             }
         }
@@ -333,9 +333,9 @@ namespace CenterSpace.NMath.Kernel
             FFTPlacement placement = FFTPlacement.InPlace;
 
             // Placement is passed as an unsigned value, as is the conjugate-even storage option.
-            long status = FFT.SetDFTIParameter( desc_handle_, FFTParameter.PlacementOption, (uint) placement );
+            FFT.SetDFTIParameter( desc_handle_, FFTParameter.PlacementOption, (uint) placement );
 
-            status = FFT.CommitDFTIConfiguration( desc_handle_ );
+            FFT.CommitDFTIConfiguration( desc_handle_ );
         }
 
         /// <include file='doc/fftmanager.xml' path='doc/instancemethod[@name="SetOutOfPlace"]/*'/>
@@ -343,19 +343,17 @@ namespace CenterSpace.NMath.Kernel
         {
             FFTPlacement placement = FFTPlacement.NotInPlace;
 
-            long status = FFT.SetDFTIParameter( desc_handle_, FFTParameter.PlacementOption, (uint) placement );
+            FFT.SetDFTIParameter( desc_handle_, FFTParameter.PlacementOption, (uint) placement );
 
-            status = FFT.CommitDFTIConfiguration( desc_handle_ );
+            FFT.CommitDFTIConfiguration( desc_handle_ );
         }
 
         /// <include file='doc/fftmanager.xml' path='doc/instancemethod[@name="SetForwardScale"]/*'/>
         public void SetForwardScale( double scale )
         {
-            long status;
+            FFT.SetDFTIParameter( desc_handle_, FFTParameter.ForwardScale, scale );
 
-            status = FFT.SetDFTIParameter( desc_handle_, FFTParameter.ForwardScale, scale );
-
-            status = FFT.CommitDFTIConfiguration( desc_handle_ );
+            FFT.CommitDFTIConfiguration( desc_handle_ );
         }
 
         /// <include file='doc/fftmanager.xml' path='doc/instancemethod[@name="GetForwardScaleFactor"]/*'/>
@@ -366,13 +364,13 @@ namespace CenterSpace.NMath.Kernel
             if ( FFTPrecision.Double == precision_ )
             {
                 double factor = 0.0;
-                long status = FFT.GetDFTIParameter( desc_handle_, FFTParameter.ForwardScale, ref factor );
+                FFT.GetDFTIParameter( desc_handle_, FFTParameter.ForwardScale, ref factor );
                 return factor;
             }
             else
             {
                 float factor = 0.0F;
-                long status = FFT.GetDFTIParameter( desc_handle_, FFTParameter.ForwardScale, ref factor  );
+                FFT.GetDFTIParameter( desc_handle_, FFTParameter.ForwardScale, ref factor  );
                 return factor;
             }
         }
@@ -380,10 +378,9 @@ namespace CenterSpace.NMath.Kernel
         /// <include file='doc/fftmanager.xml' path='doc/instancemethod[@name="SetBackwardScale"]/*'/>
         public void SetBackwardScale( double scale )
         {
-            long status;
-            status = FFT.SetDFTIParameter( desc_handle_, FFTParameter.BackwardScale, scale );
+            FFT.SetDFTIParameter( desc_handle_, FFTParameter.BackwardScale, scale );
 
-            status = FFT.CommitDFTIConfiguration( desc_handle_ );
+            FFT.CommitDFTIConfiguration( desc_handle_ );
         }
         
         /// <include file='doc/fftmanager.xml' path='doc/instancemethod[@name="GetBackwardScaleFactor"]/*'/>
@@ -392,13 +389,13 @@ namespace CenterSpace.NMath.Kernel
             if ( FFTPrecision.Double == precision_ )
             {
                 double factor = 0.0;
-                long status = FFT.GetDFTIParameter( desc_handle_, FFTParameter.BackwardScale, ref factor );
+                FFT.GetDFTIParameter( desc_handle_, FFTParameter.BackwardScale, ref factor );
                 return factor;
             }
             else
             {
                 float factor = 0.0F;
-                long status = FFT.GetDFTIParameter( desc_handle_, FFTParameter.BackwardScale, ref factor  );
+                FFT.GetDFTIParameter( desc_handle_, FFTParameter.BackwardScale, ref factor  );
                 return factor;
             }
         }
@@ -456,7 +453,7 @@ namespace CenterSpace.NMath.Kernel
         /// </summary>
         ~FFTManager()
         {
-            long status = FFT.DestroyDFTIConfiguration( ref desc_handle_ );
+            FFT.DestroyDFTIConfiguration( ref desc_handle_ );
         }
 
         #region IDisposable Members
@@ -467,7 +464,7 @@ namespace CenterSpace.NMath.Kernel
         /// </summary>
         public void Dispose()
         {
-            long status = FFT.DestroyDFTIConfiguration( ref desc_handle_ );
+            FFT.DestroyDFTIConfiguration( ref desc_handle_ );
             GC.SuppressFinalize( this );
         }
 
@@ -481,7 +478,7 @@ namespace CenterSpace.NMath.Kernel
         /// Handle to the native descriptor; all configuration except precision, domain, dimension
         /// and lengths lives there.
         /// </summary>
-        private nint         desc_handle_;
+        private IntPtr       desc_handle_;
         private FFTPrecision precision_;
         private FFTDomain    domain_;
         private int          dimension_;
