@@ -10,71 +10,71 @@ namespace CenterSpace.NMath.Kernel {
         /// passes them as pointers to element 0 with no length, so every array must hold at least n
         /// elements.
         /// </summary>
-        [DllImport("nmath_native_x64.dll", EntryPoint="vdDiv")]
+        [DllImport(NMATH_LAPACK_DLL, EntryPoint="vdDiv")]
         private static extern void vdDiv(int n, double[] a, double[] b, double[] r);
-        [DllImport("nmath_native_x64.dll", EntryPoint="vsDiv")]
+        [DllImport(NMATH_LAPACK_DLL, EntryPoint="vsDiv")]
         private static extern void vsDiv(int n, float[] a, float[] b, float[] r);
-        [DllImport("nmath_native_x64.dll", EntryPoint="vcDiv")]
+        [DllImport(NMATH_LAPACK_DLL, EntryPoint="vcDiv")]
         private static extern void vcDiv(int n, FloatComplex[] a, FloatComplex[] b, FloatComplex[] r);
-        [DllImport("nmath_native_x64.dll", EntryPoint="vzDiv")]
+        [DllImport(NMATH_LAPACK_DLL, EntryPoint="vzDiv")]
         private static extern void vzDiv(int n, DoubleComplex[] a, DoubleComplex[] b, DoubleComplex[] r);
-        [DllImport("nmath_native_x64.dll", EntryPoint="vdMul")]
+        [DllImport(NMATH_LAPACK_DLL, EntryPoint="vdMul")]
         private static extern void vdMul(int n, double[] a, double[] b, double[] r);
-        [DllImport("nmath_native_x64.dll", EntryPoint="vsMul")]
+        [DllImport(NMATH_LAPACK_DLL, EntryPoint="vsMul")]
         private static extern void vsMul(int n, float[] a, float[] b, float[] r);
-        [DllImport("nmath_native_x64.dll", EntryPoint="vcMul")]
+        [DllImport(NMATH_LAPACK_DLL, EntryPoint="vcMul")]
         private static extern void vcMul(int n, FloatComplex[] a, FloatComplex[] b, FloatComplex[] r);
-        [DllImport("nmath_native_x64.dll", EntryPoint="vzMul")]
+        [DllImport(NMATH_LAPACK_DLL, EntryPoint="vzMul")]
         private static extern void vzMul(int n, DoubleComplex[] a, DoubleComplex[] b, DoubleComplex[] r);
-        [DllImport("nmath_native_x64.dll", EntryPoint="vdSub")]
+        [DllImport(NMATH_LAPACK_DLL, EntryPoint="vdSub")]
         private static extern void vdSub(int n, double[] a, double[] b, double[] r);
-        [DllImport("nmath_native_x64.dll", EntryPoint="vsSub")]
+        [DllImport(NMATH_LAPACK_DLL, EntryPoint="vsSub")]
         private static extern void vsSub(int n, float[] a, float[] b, float[] r);
-        [DllImport("nmath_native_x64.dll", EntryPoint="vcSub")]
+        [DllImport(NMATH_LAPACK_DLL, EntryPoint="vcSub")]
         private static extern void vcSub(int n, FloatComplex[] a, FloatComplex[] b, FloatComplex[] r);
-        [DllImport("nmath_native_x64.dll", EntryPoint="vzSub")]
+        [DllImport(NMATH_LAPACK_DLL, EntryPoint="vzSub")]
         private static extern void vzSub(int n, DoubleComplex[] a, DoubleComplex[] b, DoubleComplex[] r);
         /// <summary>
         /// The transcendental entry points take raw pointers, so callers pin a start element and
         /// can offset into an array.
         /// </summary>
-        [DllImport("nmath_native_x64.dll", EntryPoint="vdCos")]
+        [DllImport(NMATH_LAPACK_DLL, EntryPoint="vdCos")]
         private unsafe static extern void vdCos(int n, double* a, double* y);
-        [DllImport("nmath_native_x64.dll", EntryPoint="vsCos")]
+        [DllImport(NMATH_LAPACK_DLL, EntryPoint="vsCos")]
         private unsafe static extern void vsCos(int n, float* a, float* y);
-        [DllImport("nmath_native_x64.dll", EntryPoint="vcCos")]
+        [DllImport(NMATH_LAPACK_DLL, EntryPoint="vcCos")]
         private unsafe static extern void vcCos(int n, FloatComplex* a, FloatComplex* y);
-        [DllImport("nmath_native_x64.dll", EntryPoint="vzCos")]
+        [DllImport(NMATH_LAPACK_DLL, EntryPoint="vzCos")]
         private unsafe static extern void vzCos(int n, DoubleComplex* a, DoubleComplex* y);
-        [DllImport("nmath_native_x64.dll", EntryPoint="vdExp")]
+        [DllImport(NMATH_LAPACK_DLL, EntryPoint="vdExp")]
         private unsafe static extern void vdExp(int n, double* a, double* y);
-        [DllImport("nmath_native_x64.dll", EntryPoint="vsExp")]
+        [DllImport(NMATH_LAPACK_DLL, EntryPoint="vsExp")]
         private unsafe static extern void vsExp(int n, float* a, float* y);
-        [DllImport("nmath_native_x64.dll", EntryPoint="vcExp")]
+        [DllImport(NMATH_LAPACK_DLL, EntryPoint="vcExp")]
         private unsafe static extern void vcExp(int n, FloatComplex* a, FloatComplex* y);
-        [DllImport("nmath_native_x64.dll", EntryPoint="vzExp")]
+        [DllImport(NMATH_LAPACK_DLL, EntryPoint="vzExp")]
         private unsafe static extern void vzExp(int n, DoubleComplex* a, DoubleComplex* y);
-        [DllImport("nmath_native_x64.dll", EntryPoint="vdLn")]
+        [DllImport(NMATH_LAPACK_DLL, EntryPoint="vdLn")]
         private unsafe static extern void vdLn(int n, double* a, double* y);
-        [DllImport("nmath_native_x64.dll", EntryPoint="vsLn")]
+        [DllImport(NMATH_LAPACK_DLL, EntryPoint="vsLn")]
         private unsafe static extern void vsLn(int n, float* a, float* y);
-        [DllImport("nmath_native_x64.dll", EntryPoint="vcLn")]
+        [DllImport(NMATH_LAPACK_DLL, EntryPoint="vcLn")]
         private unsafe static extern void vcLn(int n, FloatComplex* a, FloatComplex* y);
-        [DllImport("nmath_native_x64.dll", EntryPoint="vzLn")]
+        [DllImport(NMATH_LAPACK_DLL, EntryPoint="vzLn")]
         private unsafe static extern void vzLn(int n, DoubleComplex* a, DoubleComplex* y);
         /// <summary>
         /// Gathers n elements at stride inc from a into the contiguous array y.
         /// </summary>
-        [DllImport("nmath_native_x64.dll", EntryPoint="vdPackI")]
+        [DllImport(NMATH_LAPACK_DLL, EntryPoint="vdPackI")]
         private unsafe static extern void vdPackI(int n, double* a, int inc, double[] y);
-        [DllImport("nmath_native_x64.dll", EntryPoint="vsPackI")]
+        [DllImport(NMATH_LAPACK_DLL, EntryPoint="vsPackI")]
         private unsafe static extern void vsPackI(int n, float* a, int inc, float[] y);
         /// <summary>
         /// Inverse of the pack: writes n contiguous values from a to y at stride inc.
         /// </summary>
-        [DllImport("nmath_native_x64.dll", EntryPoint="vdUnpackI")]
+        [DllImport(NMATH_LAPACK_DLL, EntryPoint="vdUnpackI")]
         private unsafe static extern void vdUnpackI(int n, double* a, double* y, int inc);
-        [DllImport("nmath_native_x64.dll", EntryPoint="vsUnpackI")]
+        [DllImport(NMATH_LAPACK_DLL, EntryPoint="vsUnpackI")]
         private unsafe static extern void vsUnpackI(int n, float* a, float* y, int inc);
 
         public VectorMathFunctions() {}
