@@ -7,424 +7,424 @@ namespace CenterSpace.NMath.Kernel
 {
   public partial class DotNetBlas : KernelBase, INMathKernel
   {
-    [DllImport( "nmath_native_x86.dll", EntryPoint = "MKL_FreeBuffers" )]
+    [DllImport( NMATH_LAPACK_DLL, EntryPoint = "MKL_FreeBuffers" )]
     private static extern void MKL_FreeBuffers();
 
-    [DllImport( "nmath_native_x86.dll", EntryPoint = "isamin_" )]
+    [DllImport( NMATH_LAPACK_DLL, EntryPoint = "isamin_" )]
     private static extern unsafe int isamin_( int* n, float* x, int* incx );
 
-    [DllImport( "nmath_native_x86.dll", EntryPoint = "idamin_" )]
+    [DllImport( NMATH_LAPACK_DLL, EntryPoint = "idamin_" )]
     private static extern unsafe int idamin_( int* n, double* x, int* incx );
 
-    [DllImport( "nmath_native_x86.dll", EntryPoint = "icamin_" )]
+    [DllImport( NMATH_LAPACK_DLL, EntryPoint = "icamin_" )]
     private static extern unsafe int icamin_( int* n, FloatComplex* x, int* incx );
 
-    [DllImport( "nmath_native_x86.dll", EntryPoint = "izamin_" )]
+    [DllImport( NMATH_LAPACK_DLL, EntryPoint = "izamin_" )]
     private static extern unsafe int izamin_( int* n, DoubleComplex* x, int* incx );
 
-    [DllImport( "nmath_native_x86.dll", EntryPoint = "caxpy_" )]
+    [DllImport( NMATH_LAPACK_DLL, EntryPoint = "caxpy_" )]
     private static extern unsafe int caxpy_( int* n, FloatComplex* alpha,
       FloatComplex* x, int* incx, FloatComplex* y, int* incy );
 
-    [DllImport( "nmath_native_x86.dll", EntryPoint = "ccopy_" )]
+    [DllImport( NMATH_LAPACK_DLL, EntryPoint = "ccopy_" )]
     private static extern unsafe int ccopy_( int* n, FloatComplex* x, int* incx,
       FloatComplex* y, int* incy );
 
-    [DllImport( "nmath_native_x86.dll", EntryPoint = "cdotc_" )]
+    [DllImport( NMATH_LAPACK_DLL, EntryPoint = "cdotc_" )]
     private static extern unsafe void cdotc_( FloatComplex* result, int* n,
       FloatComplex* x, int* incx, FloatComplex* y, int* incy );
 
-    [DllImport( "nmath_native_x86.dll", EntryPoint = "cdotu_" )]
+    [DllImport( NMATH_LAPACK_DLL, EntryPoint = "cdotu_" )]
     private static extern unsafe void cdotu_( FloatComplex* result, int* n,
       FloatComplex* x, int* incx, FloatComplex* y, int* incy );
 
-    [DllImport( "nmath_native_x86.dll", EntryPoint = "cgecon_" )]
+    [DllImport( NMATH_LAPACK_DLL, EntryPoint = "cgecon_" )]
     private static extern unsafe int cgecon_( char* norm, int* n, FloatComplex* a,
       int* lda, float* anorm, float* rcond, FloatComplex* work, float* rwork,
       int* info );
 
-    [DllImport( "nmath_native_x86.dll", EntryPoint = "cgelsy_" )]
+    [DllImport( NMATH_LAPACK_DLL, EntryPoint = "cgelsy_" )]
     private static extern unsafe int cgelsy_( int* m, int* n, int* nrhs,
       FloatComplex* a, int* lda, FloatComplex* b, int* ldb, int* jpvt,
       float* rcond, int* rank, FloatComplex* work, int* lwork, float* rwork,
       int* info );
 
-    [DllImport( "nmath_native_x86.dll", EntryPoint = "cgemm_" )]
+    [DllImport( NMATH_LAPACK_DLL, EntryPoint = "cgemm_" )]
     private static extern unsafe int cgemm_( char* transa, char* transb, int* m,
       int* n, int* k, FloatComplex* alpha, FloatComplex* a, int* lda,
       FloatComplex* b, int* ldb, FloatComplex* beta, FloatComplex* c, int* ldc );
 
-    [DllImport( "nmath_native_x86.dll", EntryPoint = "cgemv_" )]
+    [DllImport( NMATH_LAPACK_DLL, EntryPoint = "cgemv_" )]
     private static extern unsafe int cgemv_( char* trans, int* m, int* n,
       FloatComplex* alpha, FloatComplex* a, int* lda, FloatComplex* x, int* incx,
       FloatComplex* beta, FloatComplex* y, int* incy );
 
-    [DllImport( "nmath_native_x86.dll", EntryPoint = "cgetrf_" )]
+    [DllImport( NMATH_LAPACK_DLL, EntryPoint = "cgetrf_" )]
     private static extern unsafe int cgetrf_( int* m, int* n, FloatComplex* a,
       int* lda, int* ipiv, int* info );
 
-    [DllImport( "nmath_native_x86.dll", EntryPoint = "cgetri_" )]
+    [DllImport( NMATH_LAPACK_DLL, EntryPoint = "cgetri_" )]
     private static extern unsafe int cgetri_( int* n, FloatComplex* a, int* lda,
       int* ipiv, FloatComplex* work, int* lwork, int* info );
 
-    [DllImport( "nmath_native_x86.dll", EntryPoint = "cgetrs_" )]
+    [DllImport( NMATH_LAPACK_DLL, EntryPoint = "cgetrs_" )]
     private static extern unsafe int cgetrs_( char* trans, int* n, int* nrhs,
       FloatComplex* a, int* lda, int* ipiv, FloatComplex* b, int* ldb, int* info );
 
-    [DllImport( "nmath_native_x86.dll", EntryPoint = "clatdf_" )]
+    [DllImport( NMATH_LAPACK_DLL, EntryPoint = "clatdf_" )]
     private static extern unsafe int clatdf_( int* ijob, int* n, FloatComplex* z,
       int* ldz, FloatComplex* rhs, float* rdsum, float* rdscal, int* ipiv,
       int* jpiv );
 
-    [DllImport( "nmath_native_x86.dll", EntryPoint = "cscal_" )]
+    [DllImport( NMATH_LAPACK_DLL, EntryPoint = "cscal_" )]
     private static extern unsafe int cscal_( int* n, FloatComplex* alpha,
       FloatComplex* x, int* incx );
 
-    [DllImport( "nmath_native_x86.dll", EntryPoint = "csscal_" )]
+    [DllImport( NMATH_LAPACK_DLL, EntryPoint = "csscal_" )]
     private static extern unsafe int csscal_( int* n, float* alpha,
       FloatComplex* x, int* incx );
 
-    [DllImport( "nmath_native_x86.dll", EntryPoint = "ctgsy2_" )]
+    [DllImport( NMATH_LAPACK_DLL, EntryPoint = "ctgsy2_" )]
     private static extern unsafe int ctgsy2_( char* trans, int* ijob, int* m,
       int* n, FloatComplex* a, int* lda, FloatComplex* b, int* ldb,
       FloatComplex* c, int* ldc, FloatComplex* d, int* ldd, FloatComplex* e,
       int* lde, FloatComplex* f, int* ldf, float* scale, float* rdsum,
       float* rdscal, int* info );
 
-    [DllImport( "nmath_native_x86.dll", EntryPoint = "ctrsm_" )]
+    [DllImport( NMATH_LAPACK_DLL, EntryPoint = "ctrsm_" )]
     private static extern unsafe int ctrsm_( char* side, char* uplo, char* transa,
       char* diag, int* m, int* n, FloatComplex* alpha, FloatComplex* a, int* lda,
       FloatComplex* b, int* ldb );
 
-    [DllImport( "nmath_native_x86.dll", EntryPoint = "dasum_" )]
+    [DllImport( NMATH_LAPACK_DLL, EntryPoint = "dasum_" )]
     private static extern unsafe double dasum_( int* n, double* x, int* incx );
 
-    [DllImport( "nmath_native_x86.dll", EntryPoint = "daxpy_" )]
+    [DllImport( NMATH_LAPACK_DLL, EntryPoint = "daxpy_" )]
     private static extern unsafe int daxpy_( int* n, double* alpha, double* x,
       int* incx, double* y, int* incy );
 
-    [DllImport( "nmath_native_x86.dll", EntryPoint = "dcopy_" )]
+    [DllImport( NMATH_LAPACK_DLL, EntryPoint = "dcopy_" )]
     private static extern unsafe int dcopy_( int* n, double* x, int* incx,
       double* y, int* incy );
 
-    [DllImport( "nmath_native_x86.dll", EntryPoint = "ddot_" )]
+    [DllImport( NMATH_LAPACK_DLL, EntryPoint = "ddot_" )]
     private static extern unsafe double ddot_( int* n, double* x, int* incx,
       double* y, int* incy );
 
-    [DllImport( "nmath_native_x86.dll", EntryPoint = "dgecon_" )]
+    [DllImport( NMATH_LAPACK_DLL, EntryPoint = "dgecon_" )]
     private static extern unsafe int dgecon_( char* norm, int* n, double* a,
       int* lda, double* anorm, double* rcond, double* work, int* iwork,
       int* info );
 
-    [DllImport( "nmath_native_x86.dll", EntryPoint = "dgels_" )]
+    [DllImport( NMATH_LAPACK_DLL, EntryPoint = "dgels_" )]
     private static extern unsafe int dgels_( char* trans, int* m, int* n,
       int* nrhs, double* a, int* lda, double* b, int* ldb, double* work,
       int* lwork, int* info );
 
-    [DllImport( "nmath_native_x86.dll", EntryPoint = "dgelsd_" )]
+    [DllImport( NMATH_LAPACK_DLL, EntryPoint = "dgelsd_" )]
     private static extern unsafe int dgelsd_( int* m, int* n, int* nrhs,
       double* a, int* lda, double* b, int* ldb, double* s, double* rcond,
       int* rank, double* work, int* lwork, int* iwork, int* info );
 
-    [DllImport( "nmath_native_x86.dll", EntryPoint = "dgelss_" )]
+    [DllImport( NMATH_LAPACK_DLL, EntryPoint = "dgelss_" )]
     private static extern unsafe int dgelss_( int* m, int* n, int* nrhs,
       double* a, int* lda, double* b, int* ldb, double* s, double* rcond,
       int* rank, double* work, int* lwork, int* info );
 
-    [DllImport( "nmath_native_x86.dll", EntryPoint = "dgelsx_" )]
+    [DllImport( NMATH_LAPACK_DLL, EntryPoint = "dgelsx_" )]
     private static extern unsafe int dgelsx_( int* m, int* n, int* nrhs,
       double* a, int* lda, double* b, int* ldb, int* jpvt, double* rcond,
       int* rank, double* work, int* info );
 
-    [DllImport( "nmath_native_x86.dll", EntryPoint = "dgelsy_" )]
+    [DllImport( NMATH_LAPACK_DLL, EntryPoint = "dgelsy_" )]
     private static extern unsafe int dgelsy_( int* m, int* n, int* nrhs,
       double* a, int* lda, double* b, int* ldb, int* jpvt, double* rcond,
       int* rank, double* work, int* lwork, int* info );
 
-    [DllImport( "nmath_native_x86.dll", EntryPoint = "dgemm_" )]
+    [DllImport( NMATH_LAPACK_DLL, EntryPoint = "dgemm_" )]
     private static extern unsafe int dgemm_( char* transa, char* transb, int* m,
       int* n, int* k, double* alpha, double* a, int* lda, double* b, int* ldb,
       double* beta, double* c, int* ldc );
 
-    [DllImport( "nmath_native_x86.dll", EntryPoint = "dgemv_" )]
+    [DllImport( NMATH_LAPACK_DLL, EntryPoint = "dgemv_" )]
     private static extern unsafe int dgemv_( char* trans, int* m, int* n,
       double* alpha, double* a, int* lda, double* x, int* incx, double* beta,
       double* y, int* incy );
 
-    [DllImport( "nmath_native_x86.dll", EntryPoint = "dgeqrf_" )]
+    [DllImport( NMATH_LAPACK_DLL, EntryPoint = "dgeqrf_" )]
     private static extern unsafe int dgeqrf_( int* m, int* n, double* a, int* lda,
       double* tau, double* work, int* lwork, int* info );
 
-    [DllImport( "nmath_native_x86.dll", EntryPoint = "dgesv_" )]
+    [DllImport( NMATH_LAPACK_DLL, EntryPoint = "dgesv_" )]
     private static extern unsafe int dgesv_( int* n, int* nrhs, double* a,
       int* lda, int* ipiv, double* b, int* ldb, int* info );
 
-    [DllImport( "nmath_native_x86.dll", EntryPoint = "dgesvd_" )]
+    [DllImport( NMATH_LAPACK_DLL, EntryPoint = "dgesvd_" )]
     private static extern unsafe int dgesvd_( char* jobu, char* jobvt, int* m,
       int* n, double* a, int* lda, double* s, double* u, int* ldu, double* vt,
       int* ldvt, double* work, int* lwork, int* info );
 
-    [DllImport( "nmath_native_x86.dll", EntryPoint = "dgesvx_" )]
+    [DllImport( NMATH_LAPACK_DLL, EntryPoint = "dgesvx_" )]
     private static extern unsafe int dgesvx_( char* fact, char* trans, int* n,
       int* nrhs, double* a, int* lda, double* af, int* ldaf, int* ipiv,
       char* equed, double* r, double* c, double* b, int* ldb, double* x,
       int* ldx, double* rcond, double* ferr, double* berr, double* work,
       int* iwork, int* info );
 
-    [DllImport( "nmath_native_x86.dll", EntryPoint = "dgetrf_" )]
+    [DllImport( NMATH_LAPACK_DLL, EntryPoint = "dgetrf_" )]
     private static extern unsafe int dgetrf_( int* m, int* n, double* a, int* lda,
       int* ipiv, int* info );
 
-    [DllImport( "nmath_native_x86.dll", EntryPoint = "dgetri_" )]
+    [DllImport( NMATH_LAPACK_DLL, EntryPoint = "dgetri_" )]
     private static extern unsafe int dgetri_( int* n, double* a, int* lda,
       int* ipiv, double* work, int* lwork, int* info );
 
-    [DllImport( "nmath_native_x86.dll", EntryPoint = "dgetrs_" )]
+    [DllImport( NMATH_LAPACK_DLL, EntryPoint = "dgetrs_" )]
     private static extern unsafe int dgetrs_( char* trans, int* n, int* nrhs,
       double* a, int* lda, int* ipiv, double* b, int* ldb, int* info );
 
-    [DllImport( "nmath_native_x86.dll", EntryPoint = "dgtsv_" )]
+    [DllImport( NMATH_LAPACK_DLL, EntryPoint = "dgtsv_" )]
     private static extern unsafe int dgtsv_( int* n, int* nrhs, double* dl,
       double* d, double* du, double* b, int* ldb, int* info );
 
-    [DllImport( "nmath_native_x86.dll", EntryPoint = "dgtsvx_" )]
+    [DllImport( NMATH_LAPACK_DLL, EntryPoint = "dgtsvx_" )]
     private static extern unsafe int dgtsvx_( char* fact, char* trans, int* n,
       int* nrhs, double* dl, double* d, double* du, double* dlf, double* df,
       double* duf, double* du2, int* ipiv, double* b, int* ldb, double* x,
       int* ldx, double* rcond, double* ferr, double* berr, double* work,
       int* iwork, int* info );
 
-    [DllImport( "nmath_native_x86.dll", EntryPoint = "dlange_" )]
+    [DllImport( NMATH_LAPACK_DLL, EntryPoint = "dlange_" )]
     private static extern unsafe double dlange_( char* norm, int* m, int* n,
       double* a, int* lda, double* work );
 
-    [DllImport( "nmath_native_x86.dll", EntryPoint = "slange_" )]
+    [DllImport( NMATH_LAPACK_DLL, EntryPoint = "slange_" )]
     private static extern unsafe float slange_( char* norm, int* m, int* n,
       float* a, int* lda, float* work );
 
-    [DllImport( "nmath_native_x86.dll", EntryPoint = "clange_" )]
+    [DllImport( NMATH_LAPACK_DLL, EntryPoint = "clange_" )]
     private static extern unsafe float clange_( char* norm, int* m, int* n,
       FloatComplex* a, int* lda, float* work );
 
-    [DllImport( "nmath_native_x86.dll", EntryPoint = "zlange_" )]
+    [DllImport( NMATH_LAPACK_DLL, EntryPoint = "zlange_" )]
     private static extern unsafe double zlange_( char* norm, int* m, int* n,
       DoubleComplex* a, int* lda, double* work );
 
-    [DllImport( "nmath_native_x86.dll", EntryPoint = "dlatdf_" )]
+    [DllImport( NMATH_LAPACK_DLL, EntryPoint = "dlatdf_" )]
     private static extern unsafe int dlatdf_( int* ijob, int* n, double* z,
       int* ldz, double* rhs, double* rdsum, double* rdscal, int* ipiv,
       int* jpiv );
 
-    [DllImport( "nmath_native_x86.dll", EntryPoint = "dnrm2_" )]
+    [DllImport( NMATH_LAPACK_DLL, EntryPoint = "dnrm2_" )]
     private static extern unsafe double dnrm2_( int* n, double* x, int* incx );
 
-    [DllImport( "nmath_native_x86.dll", EntryPoint = "dormqr_" )]
+    [DllImport( NMATH_LAPACK_DLL, EntryPoint = "dormqr_" )]
     private static extern unsafe int dormqr_( char* side, char* trans, int* m,
       int* n, int* k, double* a, int* lda, double* tau, double* c, int* ldc,
       double* work, int* lwork, int* info );
 
-    [DllImport( "nmath_native_x86.dll", EntryPoint = "dscal_" )]
+    [DllImport( NMATH_LAPACK_DLL, EntryPoint = "dscal_" )]
     private static extern unsafe int dscal_( int* n, double* alpha, double* x,
       int* incx );
 
-    [DllImport( "nmath_native_x86.dll", EntryPoint = "dtgsy2_" )]
+    [DllImport( NMATH_LAPACK_DLL, EntryPoint = "dtgsy2_" )]
     private static extern unsafe int dtgsy2_( char* trans, int* ijob, int* m,
       int* n, double* a, int* lda, double* b, int* ldb, double* c, int* ldc,
       double* d, int* ldd, double* e, int* lde, double* f, int* ldf,
       double* scale, double* rdsum, double* rdscal, int* iwork, int* pq,
       int* info );
 
-    [DllImport( "nmath_native_x86.dll", EntryPoint = "dtrsm_" )]
+    [DllImport( NMATH_LAPACK_DLL, EntryPoint = "dtrsm_" )]
     private static extern unsafe int dtrsm_( char* side, char* uplo, char* transa,
       char* diag, int* m, int* n, double* alpha, double* a, int* lda, double* b,
       int* ldb );
 
-    [DllImport( "nmath_native_x86.dll", EntryPoint = "dzasum_" )]
+    [DllImport( NMATH_LAPACK_DLL, EntryPoint = "dzasum_" )]
     private static extern unsafe double dzasum_( int* n, DoubleComplex* x,
       int* incx );
 
-    [DllImport( "nmath_native_x86.dll", EntryPoint = "dznrm2_" )]
+    [DllImport( NMATH_LAPACK_DLL, EntryPoint = "dznrm2_" )]
     private static extern unsafe double dznrm2_( int* n, DoubleComplex* x,
       int* incx );
 
-    [DllImport( "nmath_native_x86.dll", EntryPoint = "icamax_" )]
+    [DllImport( NMATH_LAPACK_DLL, EntryPoint = "icamax_" )]
     private static extern unsafe int icamax_( int* n, FloatComplex* x, int* incx );
 
-    [DllImport( "nmath_native_x86.dll", EntryPoint = "idamax_" )]
+    [DllImport( NMATH_LAPACK_DLL, EntryPoint = "idamax_" )]
     private static extern unsafe int idamax_( int* n, double* x, int* incx );
 
-    [DllImport( "nmath_native_x86.dll", EntryPoint = "isamax_" )]
+    [DllImport( NMATH_LAPACK_DLL, EntryPoint = "isamax_" )]
     private static extern unsafe int isamax_( int* n, float* x, int* incx );
 
-    [DllImport( "nmath_native_x86.dll", EntryPoint = "izamax_" )]
+    [DllImport( NMATH_LAPACK_DLL, EntryPoint = "izamax_" )]
     private static extern unsafe int izamax_( int* n, DoubleComplex* x, int* incx );
 
-    [DllImport( "nmath_native_x86.dll", EntryPoint = "sasum_" )]
+    [DllImport( NMATH_LAPACK_DLL, EntryPoint = "sasum_" )]
     private static extern unsafe float sasum_( int* n, float* x, int* incx );
 
-    [DllImport( "nmath_native_x86.dll", EntryPoint = "saxpy_" )]
+    [DllImport( NMATH_LAPACK_DLL, EntryPoint = "saxpy_" )]
     private static extern unsafe int saxpy_( int* n, float* alpha, float* x,
       int* incx, float* y, int* incy );
 
-    [DllImport( "nmath_native_x86.dll", EntryPoint = "scasum_" )]
+    [DllImport( NMATH_LAPACK_DLL, EntryPoint = "scasum_" )]
     private static extern unsafe float scasum_( int* n, FloatComplex* x,
       int* incx );
 
-    [DllImport( "nmath_native_x86.dll", EntryPoint = "scopy_" )]
+    [DllImport( NMATH_LAPACK_DLL, EntryPoint = "scopy_" )]
     private static extern unsafe int scopy_( int* n, float* x, int* incx,
       float* y, int* incy );
 
-    [DllImport( "nmath_native_x86.dll", EntryPoint = "sdot_" )]
+    [DllImport( NMATH_LAPACK_DLL, EntryPoint = "sdot_" )]
     private static extern unsafe float sdot_( int* n, float* x, int* incx,
       float* y, int* incy );
 
-    [DllImport( "nmath_native_x86.dll", EntryPoint = "sgecon_" )]
+    [DllImport( NMATH_LAPACK_DLL, EntryPoint = "sgecon_" )]
     private static extern unsafe int sgecon_( char* norm, int* n, float* a,
       int* lda, float* anorm, float* rcond, float* work, int* iwork, int* info );
 
-    [DllImport( "nmath_native_x86.dll", EntryPoint = "sgelsy_" )]
+    [DllImport( NMATH_LAPACK_DLL, EntryPoint = "sgelsy_" )]
     private static extern unsafe int sgelsy_( int* m, int* n, int* nrhs,
       float* a, int* lda, float* b, int* ldb, int* jpvt, float* rcond,
       int* rank, float* work, int* lwork, int* info );
 
-    [DllImport( "nmath_native_x86.dll", EntryPoint = "sgemm_" )]
+    [DllImport( NMATH_LAPACK_DLL, EntryPoint = "sgemm_" )]
     private static extern unsafe int sgemm_( char* transa, char* transb, int* m,
       int* n, int* k, float* alpha, float* a, int* lda, float* b, int* ldb,
       float* beta, float* c, int* ldc );
 
-    [DllImport( "nmath_native_x86.dll", EntryPoint = "sgemv_" )]
+    [DllImport( NMATH_LAPACK_DLL, EntryPoint = "sgemv_" )]
     private static extern unsafe int sgemv_( char* trans, int* m, int* n,
       float* alpha, float* a, int* lda, float* x, int* incx, float* beta,
       float* y, int* incy );
 
-    [DllImport( "nmath_native_x86.dll", EntryPoint = "sgetrf_" )]
+    [DllImport( NMATH_LAPACK_DLL, EntryPoint = "sgetrf_" )]
     private static extern unsafe int sgetrf_( int* m, int* n, float* a, int* lda,
       int* ipiv, int* info );
 
-    [DllImport( "nmath_native_x86.dll", EntryPoint = "sgetri_" )]
+    [DllImport( NMATH_LAPACK_DLL, EntryPoint = "sgetri_" )]
     private static extern unsafe int sgetri_( int* n, float* a, int* lda,
       int* ipiv, float* work, int* lwork, int* info );
 
-    [DllImport( "nmath_native_x86.dll", EntryPoint = "sgetrs_" )]
+    [DllImport( NMATH_LAPACK_DLL, EntryPoint = "sgetrs_" )]
     private static extern unsafe int sgetrs_( char* trans, int* n, int* nrhs,
       float* a, int* lda, int* ipiv, float* b, int* ldb, int* info );
 
-    [DllImport( "nmath_native_x86.dll", EntryPoint = "slatdf_" )]
+    [DllImport( NMATH_LAPACK_DLL, EntryPoint = "slatdf_" )]
     private static extern unsafe int slatdf_( int* ijob, int* n, float* z,
       int* ldz, float* rhs, float* rdsum, float* rdscal, int* ipiv, int* jpiv );
 
-    [DllImport( "nmath_native_x86.dll", EntryPoint = "sscal_" )]
+    [DllImport( NMATH_LAPACK_DLL, EntryPoint = "sscal_" )]
     private static extern unsafe int sscal_( int* n, float* alpha, float* x,
       int* incx );
 
-    [DllImport( "nmath_native_x86.dll", EntryPoint = "stgsy2_" )]
+    [DllImport( NMATH_LAPACK_DLL, EntryPoint = "stgsy2_" )]
     private static extern unsafe int stgsy2_( char* trans, int* ijob, int* m,
       int* n, float* a, int* lda, float* b, int* ldb, float* c, int* ldc,
       float* d, int* ldd, float* e, int* lde, float* f, int* ldf, float* scale,
       float* rdsum, float* rdscal, int* iwork, int* pq, int* info );
 
-    [DllImport( "nmath_native_x86.dll", EntryPoint = "strsm_" )]
+    [DllImport( NMATH_LAPACK_DLL, EntryPoint = "strsm_" )]
     private static extern unsafe int strsm_( char* side, char* uplo, char* transa,
       char* diag, int* m, int* n, float* alpha, float* a, int* lda, float* b,
       int* ldb );
 
-    [DllImport( "nmath_native_x86.dll", EntryPoint = "zaxpy_" )]
+    [DllImport( NMATH_LAPACK_DLL, EntryPoint = "zaxpy_" )]
     private static extern unsafe int zaxpy_( int* n, DoubleComplex* alpha,
       DoubleComplex* x, int* incx, DoubleComplex* y, int* incy );
 
-    [DllImport( "nmath_native_x86.dll", EntryPoint = "zcopy_" )]
+    [DllImport( NMATH_LAPACK_DLL, EntryPoint = "zcopy_" )]
     private static extern unsafe int zcopy_( int* n, DoubleComplex* x, int* incx,
       DoubleComplex* y, int* incy );
 
-    [DllImport( "nmath_native_x86.dll", EntryPoint = "zdotc_" )]
+    [DllImport( NMATH_LAPACK_DLL, EntryPoint = "zdotc_" )]
     private static extern unsafe void zdotc_( DoubleComplex* result, int* n,
       DoubleComplex* x, int* incx, DoubleComplex* y, int* incy );
 
-    [DllImport( "nmath_native_x86.dll", EntryPoint = "zdotu_" )]
+    [DllImport( NMATH_LAPACK_DLL, EntryPoint = "zdotu_" )]
     private static extern unsafe void zdotu_( DoubleComplex* result, int* n,
       DoubleComplex* x, int* incx, DoubleComplex* y, int* incy );
 
-    [DllImport( "nmath_native_x86.dll", EntryPoint = "zdscal_" )]
+    [DllImport( NMATH_LAPACK_DLL, EntryPoint = "zdscal_" )]
     private static extern unsafe int zdscal_( int* n, double* alpha,
       DoubleComplex* x, int* incx );
 
-    [DllImport( "nmath_native_x86.dll", EntryPoint = "zgecon_" )]
+    [DllImport( NMATH_LAPACK_DLL, EntryPoint = "zgecon_" )]
     private static extern unsafe int zgecon_( char* norm, int* n, DoubleComplex* a,
       int* lda, double* anorm, double* rcond, DoubleComplex* work,
       double* rwork, int* info );
 
-    [DllImport( "nmath_native_x86.dll", EntryPoint = "zgelsy_" )]
+    [DllImport( NMATH_LAPACK_DLL, EntryPoint = "zgelsy_" )]
     private static extern unsafe int zgelsy_( int* m, int* n, int* nrhs,
       DoubleComplex* a, int* lda, DoubleComplex* b, int* ldb, int* jpvt,
       double* rcond, int* rank, DoubleComplex* work, int* lwork, double* rwork,
       int* info );
 
-    [DllImport( "nmath_native_x86.dll", EntryPoint = "zgemm_" )]
+    [DllImport( NMATH_LAPACK_DLL, EntryPoint = "zgemm_" )]
     private static extern unsafe int zgemm_( char* transa, char* transb, int* m,
       int* n, int* k, DoubleComplex* alpha, DoubleComplex* a, int* lda,
       DoubleComplex* b, int* ldb, DoubleComplex* beta, DoubleComplex* c,
       int* ldc );
 
-    [DllImport( "nmath_native_x86.dll", EntryPoint = "zgemv_" )]
+    [DllImport( NMATH_LAPACK_DLL, EntryPoint = "zgemv_" )]
     private static extern unsafe int zgemv_( char* trans, int* m, int* n,
       DoubleComplex* alpha, DoubleComplex* a, int* lda, DoubleComplex* x,
       int* incx, DoubleComplex* beta, DoubleComplex* y, int* incy );
 
-    [DllImport( "nmath_native_x86.dll", EntryPoint = "zgetrf_" )]
+    [DllImport( NMATH_LAPACK_DLL, EntryPoint = "zgetrf_" )]
     private static extern unsafe int zgetrf_( int* m, int* n, DoubleComplex* a,
       int* lda, int* ipiv, int* info );
 
-    [DllImport( "nmath_native_x86.dll", EntryPoint = "zgetri_" )]
+    [DllImport( NMATH_LAPACK_DLL, EntryPoint = "zgetri_" )]
     private static extern unsafe int zgetri_( int* n, DoubleComplex* a, int* lda,
       int* ipiv, DoubleComplex* work, int* lwork, int* info );
 
-    [DllImport( "nmath_native_x86.dll", EntryPoint = "zgetrs_" )]
+    [DllImport( NMATH_LAPACK_DLL, EntryPoint = "zgetrs_" )]
     private static extern unsafe int zgetrs_( char* trans, int* n, int* nrhs,
       DoubleComplex* a, int* lda, int* ipiv, DoubleComplex* b, int* ldb,
       int* info );
 
-    [DllImport( "nmath_native_x86.dll", EntryPoint = "zlatdf_" )]
+    [DllImport( NMATH_LAPACK_DLL, EntryPoint = "zlatdf_" )]
     private static extern unsafe int zlatdf_( int* ijob, int* n, DoubleComplex* z,
       int* ldz, DoubleComplex* rhs, double* rdsum, double* rdscal, int* ipiv,
       int* jpiv );
 
-    [DllImport( "nmath_native_x86.dll", EntryPoint = "zscal_" )]
+    [DllImport( NMATH_LAPACK_DLL, EntryPoint = "zscal_" )]
     private static extern unsafe int zscal_( int* n, DoubleComplex* alpha,
       DoubleComplex* x, int* incx );
 
-    [DllImport( "nmath_native_x86.dll", EntryPoint = "ztgsy2_" )]
+    [DllImport( NMATH_LAPACK_DLL, EntryPoint = "ztgsy2_" )]
     private static extern unsafe int ztgsy2_( char* trans, int* ijob, int* m,
       int* n, DoubleComplex* a, int* lda, DoubleComplex* b, int* ldb,
       DoubleComplex* c, int* ldc, DoubleComplex* d, int* ldd, DoubleComplex* e,
       int* lde, DoubleComplex* f, int* ldf, double* scale, double* rdsum,
       double* rdscal, int* info );
 
-    [DllImport( "nmath_native_x86.dll", EntryPoint = "ztrsm_" )]
+    [DllImport( NMATH_LAPACK_DLL, EntryPoint = "ztrsm_" )]
     private static extern unsafe int ztrsm_( char* side, char* uplo, char* transa,
       char* diag, int* m, int* n, DoubleComplex* alpha, DoubleComplex* a,
       int* lda, DoubleComplex* b, int* ldb );
 
-    [DllImport( "nmath_native_x86.dll", EntryPoint = "dposv_" )]
+    [DllImport( NMATH_LAPACK_DLL, EntryPoint = "dposv_" )]
     private static extern unsafe void dposv_( char* uplo, int* n, int* nrhs,
       double* a, int* lda, double* b, int* ldb, int* info );
 
-    [DllImport( "nmath_native_x86.dll", EntryPoint = "vddiv" )]
+    [DllImport( NMATH_LAPACK_DLL, EntryPoint = "vddiv" )]
     private static extern unsafe void vddiv( int* n, double* a, double* b,
       double* y );
 
-    [DllImport( "nmath_native_x86.dll", EntryPoint = "vslNewStream" )]
+    [DllImport( NMATH_LAPACK_DLL, EntryPoint = "vslNewStream" )]
     private static extern unsafe int vslNewStream( IntPtr* stream, int brng,
       uint seed );
 
-    [DllImport( "nmath_native_x86.dll", EntryPoint = "vdRngUniform" )]
+    [DllImport( NMATH_LAPACK_DLL, EntryPoint = "vdRngUniform" )]
     private static extern unsafe int vdRngUniform( int method, void* stream,
       int n, double* r, double a, double b );
 
-    [DllImport( "nmath_native_x86.dll", EntryPoint = "vdRngGaussian" )]
+    [DllImport( NMATH_LAPACK_DLL, EntryPoint = "vdRngGaussian" )]
     private static extern unsafe int vdRngGaussian( int method, void* stream,
       int n, double* r, double mean, double sigma );
 
-    [DllImport( "nmath_native_x86.dll", EntryPoint = "vslDeleteStream" )]
+    [DllImport( NMATH_LAPACK_DLL, EntryPoint = "vslDeleteStream" )]
     private static extern unsafe int vslDeleteStream( IntPtr* stream );
 
     /// <summary>

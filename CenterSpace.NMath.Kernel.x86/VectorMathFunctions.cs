@@ -17,7 +17,7 @@ namespace CenterSpace.NMath.Kernel
     #region intrinsics
 
     // vector div vector
-    [DllImport( "nmath_native_x86.dll" )]
+    [DllImport( NMATH_LAPACK_DLL )]
     private static extern void vdDiv(
       int size, double[] vectorA, double[] vectorB, double[] vectorScaledReal );
 
@@ -25,16 +25,16 @@ namespace CenterSpace.NMath.Kernel
     /// The single-precision and complex forms are declared here but only the double form is wrapped
     /// in this class.
     /// </summary>
-    [DllImport( "nmath_native_x86.dll" )]
+    [DllImport( NMATH_LAPACK_DLL )]
     private static extern void vsDiv(
       int size, float[] vectorA, float[] vectorB, float[] vectorScaledReal );
 
-    [DllImport( "nmath_native_x86.dll" )]
+    [DllImport( NMATH_LAPACK_DLL )]
     private static extern void vcDiv(
       int size, FloatComplex[] vectorA, FloatComplex[] vectorB,
       FloatComplex[] vectorScaled );
 
-    [DllImport( "nmath_native_x86.dll" )]
+    [DllImport( NMATH_LAPACK_DLL )]
     private static extern void vzDiv(
       int size, DoubleComplex[] vectorA, DoubleComplex[] vectorB,
       DoubleComplex[] vectorScaled );
@@ -58,20 +58,20 @@ namespace CenterSpace.NMath.Kernel
     #region intrinsics
 
     // vector multiply vector
-    [DllImport( "nmath_native_x86.dll" )]
+    [DllImport( NMATH_LAPACK_DLL )]
     private static extern void vdMul(
       int size, double[] vectorA, double[] vectorB, double[] vectorScaledReal );
 
-    [DllImport( "nmath_native_x86.dll" )]
+    [DllImport( NMATH_LAPACK_DLL )]
     private static extern void vsMul(
       int size, float[] vectorA, float[] vectorB, float[] vectorScaledReal );
 
-    [DllImport( "nmath_native_x86.dll" )]
+    [DllImport( NMATH_LAPACK_DLL )]
     private static extern void vcMul(
       int size, FloatComplex[] vectorA, FloatComplex[] vectorB,
       FloatComplex[] vectorScaled );
 
-    [DllImport( "nmath_native_x86.dll" )]
+    [DllImport( NMATH_LAPACK_DLL )]
     private static extern void vzMul(
       int size, DoubleComplex[] vectorA, DoubleComplex[] vectorB,
       DoubleComplex[] vectorScaled );
@@ -93,20 +93,20 @@ namespace CenterSpace.NMath.Kernel
     #region intrinsics
 
     // vector subtract vector
-    [DllImport( "nmath_native_x86.dll" )]
+    [DllImport( NMATH_LAPACK_DLL )]
     private static extern void vdSub(
       int size, double[] vectorA, double[] vectorB, double[] vectorScaledReal );
 
-    [DllImport( "nmath_native_x86.dll" )]
+    [DllImport( NMATH_LAPACK_DLL )]
     private static extern void vsSub(
       int size, float[] vectorA, float[] vectorB, float[] vectorScaledReal );
 
-    [DllImport( "nmath_native_x86.dll" )]
+    [DllImport( NMATH_LAPACK_DLL )]
     private static extern void vcSub(
       int size, FloatComplex[] vectorA, FloatComplex[] vectorB,
       FloatComplex[] vectorScaled );
 
-    [DllImport( "nmath_native_x86.dll" )]
+    [DllImport( NMATH_LAPACK_DLL )]
     private static extern void vzSub(
       int size, DoubleComplex[] vectorA, DoubleComplex[] vectorB,
       DoubleComplex[] vectorScaled );
@@ -222,19 +222,19 @@ namespace CenterSpace.NMath.Kernel
     #region Cosine
 
     // cos
-    [DllImport( "nmath_native_x86.dll" )]
+    [DllImport( NMATH_LAPACK_DLL )]
     private static extern unsafe void vdCos( int size,
       double* vectorA, double* vectorReal );
 
-    [DllImport( "nmath_native_x86.dll" )]
+    [DllImport( NMATH_LAPACK_DLL )]
     private static extern unsafe void vsCos( int size,
       float* vectorA, float* vectorReal );
 
-    [DllImport( "nmath_native_x86.dll" )]
+    [DllImport( NMATH_LAPACK_DLL )]
     private static extern unsafe void vcCos( int size,
       FloatComplex* vectorA, FloatComplex* vectorReal );
 
-    [DllImport( "nmath_native_x86.dll" )]
+    [DllImport( NMATH_LAPACK_DLL )]
     private static extern unsafe void vzCos( int size,
       DoubleComplex* vectorA, DoubleComplex* vectorReal );
 
@@ -353,19 +353,19 @@ namespace CenterSpace.NMath.Kernel
     #region Exp
 
     // exp
-    [DllImport( "nmath_native_x86.dll" )]
+    [DllImport( NMATH_LAPACK_DLL )]
     private static extern unsafe void vdExp( int size,
       double* vectorA, double* vectorReal );
 
-    [DllImport( "nmath_native_x86.dll" )]
+    [DllImport( NMATH_LAPACK_DLL )]
     private static extern unsafe void vsExp( int size,
       float* vectorA, float* vectorReal );
 
-    [DllImport( "nmath_native_x86.dll" )]
+    [DllImport( NMATH_LAPACK_DLL )]
     private static extern unsafe void vcExp( int size,
       FloatComplex* vectorA, FloatComplex* vectorReal );
 
-    [DllImport( "nmath_native_x86.dll" )]
+    [DllImport( NMATH_LAPACK_DLL )]
     private static extern unsafe void vzExp( int size,
       DoubleComplex* vectorA, DoubleComplex* vectorReal );
 
@@ -470,19 +470,19 @@ namespace CenterSpace.NMath.Kernel
     #region Ln
 
     // ln
-    [DllImport( "nmath_native_x86.dll" )]
+    [DllImport( NMATH_LAPACK_DLL )]
     private static extern unsafe void vdLn( int size,
       double* vectorA, double* vectorReal );
 
-    [DllImport( "nmath_native_x86.dll" )]
+    [DllImport( NMATH_LAPACK_DLL )]
     private static extern unsafe void vsLn( int size,
       float* vectorA, float* vectorReal );
 
-    [DllImport( "nmath_native_x86.dll" )]
+    [DllImport( NMATH_LAPACK_DLL )]
     private static extern unsafe void vcLn( int size,
       FloatComplex* vectorA, FloatComplex* vectorReal );
 
-    [DllImport( "nmath_native_x86.dll" )]
+    [DllImport( NMATH_LAPACK_DLL )]
     private static extern unsafe void vzLn( int size,
       DoubleComplex* vectorA, DoubleComplex* vectorReal );
 
@@ -588,22 +588,22 @@ namespace CenterSpace.NMath.Kernel
 
     #region [Un]PackI
     // pack/unpack strided double vectors
-    [DllImport( "nmath_native_x86.dll" )]
+    [DllImport( NMATH_LAPACK_DLL )]
     private static extern unsafe void vdPackI(
       int size, double* vecx, int incx, double[] vecz );
 
     // pack/unpack strided float vectors
-    [DllImport( "nmath_native_x86.dll" )]
+    [DllImport( NMATH_LAPACK_DLL )]
     private static extern unsafe void vsPackI(
       int size, float* vecx, int incx, float[] vecz );
 
     // double vector pack/unpack
-    [DllImport( "nmath_native_x86.dll" )]
+    [DllImport( NMATH_LAPACK_DLL )]
     private static extern unsafe void vdUnpackI(
       int size, double* vecx, double* vecy, int incy );
 
     // float vector pack/unpack
-    [DllImport( "nmath_native_x86.dll" )]
+    [DllImport( NMATH_LAPACK_DLL )]
     private static extern unsafe void vsUnpackI(
       int size, float* vecx, float* vecy, int incy );
 
