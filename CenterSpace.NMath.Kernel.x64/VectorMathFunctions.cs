@@ -131,7 +131,7 @@ namespace CenterSpace.NMath.Kernel {
                 // also lie inside the array.
                 fixed (double* aPtr = &(a[aOffset])) {
                     vdPackI(n, aPtr, aInc, packedA);
-                };
+                }
                 aIsPacked = true;
             }
             // The output is packed from y's current contents because the kernel writes into this
@@ -140,7 +140,7 @@ namespace CenterSpace.NMath.Kernel {
                 packedY = new double[n];
                 fixed (double* yPtr = &(y[yOffset])) {
                     vdPackI(n, yPtr, yInc, packedY);
-                };
+                }
                 yIsPacked = true;
             }
         }
@@ -155,14 +155,14 @@ namespace CenterSpace.NMath.Kernel {
                 packedA = new float[n];
                 fixed (float* aPtr = &(a[aOffset])) {
                     vsPackI(n, aPtr, aInc, packedA);
-                };
+                }
                 aIsPacked = true;
             }
             if (yInc != 1) {
                 packedY = new float[n];
                 fixed (float* yPtr = &(y[yOffset])) {
                     vsPackI(n, yPtr, yInc, packedY);
-                };
+                }
                 yIsPacked = true;
             }
         }
@@ -173,103 +173,103 @@ namespace CenterSpace.NMath.Kernel {
         /// buffer throws.
         /// </summary>
         public unsafe void Cos(int n, int a_inc, int a_offset, double[] a, int y_inc, int y_offset, double[] y) {
-            var offsetAIncArray = default(double[]);
-            var offsetYIncArray = default(double[]);
-            var aIsPacked = default(bool);
-            var yIsPacked = default(bool);
+            double[] packedA = null;
+            double[] packedY = null;
+            bool aIsPacked;
+            bool yIsPacked;
             // Must run before any kernel call. The four branches below choose between each
             // original array and its packed copy from the two flags it returns.
-            PackStrided(n, a_inc, a_offset, a, y_inc, y_offset, y, ref offsetAIncArray, ref offsetYIncArray, out aIsPacked, out yIsPacked);
+            PackStrided(n, a_inc, a_offset, a, y_inc, y_offset, y, ref packedA, ref packedY, out aIsPacked, out yIsPacked);
             if (!aIsPacked && !yIsPacked) {
                 // Both strides are 1, so no copy is made and the kernel reads and writes the
                 // caller's arrays directly from the given offsets.
                 fixed (double* aPtr = &(a[a_offset])) {
                     fixed (double* yPtr = &(y[y_offset])) {
                         vdCos(n, aPtr, yPtr);
-                    };
-                };
+                    }
+                }
             }
             else if (aIsPacked && !yIsPacked) {
                 // The input comes from the packed copy, while the output is still written straight
                 // into y at unit stride.
-                fixed (double* aPackedPtr = &(offsetAIncArray[0])) {
+                fixed (double* aPackedPtr = &(packedA[0])) {
                     fixed (double* yPtr = &(y[y_offset])) {
                         vdCos(n, aPackedPtr, yPtr);
-                    };
-                };
+                    }
+                }
             }
             else if (!aIsPacked && yIsPacked) {
                 // The result lands in the packed output buffer. It reaches y only through the
                 // unpack step after this chain.
                 fixed (double* aPtr = &(a[a_offset])) {
-                    fixed (double* yPackedPtr = &(offsetYIncArray[0])) {
+                    fixed (double* yPackedPtr = &(packedY[0])) {
                         vdCos(n, aPtr, yPackedPtr);
-                    };
-                };
+                    }
+                }
             }
             else {
-                fixed (double* aPackedPtr = &(offsetAIncArray[0])) {
-                    fixed (double* yPackedPtr = &(offsetYIncArray[0])) {
+                fixed (double* aPackedPtr = &(packedA[0])) {
+                    fixed (double* yPackedPtr = &(packedY[0])) {
                         vdCos(n, aPackedPtr, yPackedPtr);
-                    };
-                };
+                    }
+                }
             }
             // Scatters the contiguous results back to y[y_offset], y[y_offset + y_inc] and so on.
             // It has to follow the kernel call, or y would receive the values packed before the
             // computation.
             if (yIsPacked) {
-                fixed (double* yPackedPtr = &(offsetYIncArray[0])) {
+                fixed (double* yPackedPtr = &(packedY[0])) {
                     fixed (double* yPtr = &(y[y_offset])) {
                         vdUnpackI(n, yPackedPtr, yPtr, y_inc);
-                    };
-                };
-            };
+                    }
+                }
+            }
         }
         /// <summary>
         /// Single-precision version of the strided Cos, with the same packing, branching and unpack
         /// order.
         /// </summary>
         public unsafe void Cos(int n, int a_inc, int a_offset, float[] a, int y_inc, int y_offset, float[] y) {
-            var offsetAIncArray = default(float[]);
-            var offsetYIncArray = default(float[]);
-            var aIsPacked = default(bool);
-            var yIsPacked = default(bool);
-            PackStrided(n, a_inc, a_offset, a, y_inc, y_offset, y, ref offsetAIncArray, ref offsetYIncArray, out aIsPacked, out yIsPacked);
+            float[] packedA = null;
+            float[] packedY = null;
+            bool aIsPacked;
+            bool yIsPacked;
+            PackStrided(n, a_inc, a_offset, a, y_inc, y_offset, y, ref packedA, ref packedY, out aIsPacked, out yIsPacked);
             if (!aIsPacked && !yIsPacked) {
                 fixed (float* aPtr = &(a[a_offset])) {
                     fixed (float* yPtr = &(y[y_offset])) {
                         vsCos(n, aPtr, yPtr);
-                    };
-                };
+                    }
+                }
             }
             else if (aIsPacked && !yIsPacked) {
-                fixed (float* aPackedPtr = &(offsetAIncArray[0])) {
+                fixed (float* aPackedPtr = &(packedA[0])) {
                     fixed (float* yPtr = &(y[y_offset])) {
                         vsCos(n, aPackedPtr, yPtr);
-                    };
-                };
+                    }
+                }
             }
             else if (!aIsPacked && yIsPacked) {
                 fixed (float* aPtr = &(a[a_offset])) {
-                    fixed (float* yPackedPtr = &(offsetYIncArray[0])) {
+                    fixed (float* yPackedPtr = &(packedY[0])) {
                         vsCos(n, aPtr, yPackedPtr);
-                    };
-                };
+                    }
+                }
             }
             else {
-                fixed (float* aPackedPtr = &(offsetAIncArray[0])) {
-                    fixed (float* yPackedPtr = &(offsetYIncArray[0])) {
+                fixed (float* aPackedPtr = &(packedA[0])) {
+                    fixed (float* yPackedPtr = &(packedY[0])) {
                         vsCos(n, aPackedPtr, yPackedPtr);
-                    };
-                };
+                    }
+                }
             }
             if (yIsPacked) {
-                fixed (float* yPackedPtr = &(offsetYIncArray[0])) {
+                fixed (float* yPackedPtr = &(packedY[0])) {
                     fixed (float* yPtr = &(y[y_offset])) {
                         vsUnpackI(n, yPackedPtr, yPtr, y_inc);
-                    };
-                };
-            };
+                    }
+                }
+            }
         }
         /// <summary>
         /// The complex overloads take no stride. Both ranges must be contiguous, and y[y_offset + n
@@ -279,8 +279,8 @@ namespace CenterSpace.NMath.Kernel {
             fixed (DoubleComplex* aPtr = &(a[a_offset])) {
                 fixed (DoubleComplex* yPtr = &(y[y_offset])) {
                     vzCos(n, aPtr, yPtr);
-                };
-            };
+                }
+            }
         }
         /// <summary>
         /// Single-precision complex cosine, with the same contiguity and range rules as the double
@@ -290,100 +290,100 @@ namespace CenterSpace.NMath.Kernel {
             fixed (FloatComplex* aPtr = &(a[a_offset])) {
                 fixed (FloatComplex* yPtr = &(y[y_offset])) {
                     vcCos(n, aPtr, yPtr);
-                };
-            };
+                }
+            }
         }
         /// <summary>
         /// Element-wise e^x over strided doubles. The pack, branch and unpack sequence matches Cos.
         /// </summary>
         public unsafe void Exp(int n, int a_inc, int a_offset, double[] a, int y_inc, int y_offset, double[] y) {
-            var offsetAIncArray = default(double[]);
-            var offsetYIncArray = default(double[]);
-            var aIsPacked = default(bool);
-            var yIsPacked = default(bool);
+            double[] packedA = null;
+            double[] packedY = null;
+            bool aIsPacked;
+            bool yIsPacked;
             // Both flags decide which buffers the branches below pin.
-            PackStrided(n, a_inc, a_offset, a, y_inc, y_offset, y, ref offsetAIncArray, ref offsetYIncArray, out aIsPacked, out yIsPacked);
+            PackStrided(n, a_inc, a_offset, a, y_inc, y_offset, y, ref packedA, ref packedY, out aIsPacked, out yIsPacked);
             if (!aIsPacked && !yIsPacked) {
                 fixed (double* aPtr = &(a[a_offset])) {
                     fixed (double* yPtr = &(y[y_offset])) {
                         vdExp(n, aPtr, yPtr);
-                    };
-                };
+                    }
+                }
             }
             else if (aIsPacked && !yIsPacked) {
-                fixed (double* aPackedPtr = &(offsetAIncArray[0])) {
+                fixed (double* aPackedPtr = &(packedA[0])) {
                     fixed (double* yPtr = &(y[y_offset])) {
                         vdExp(n, aPackedPtr, yPtr);
-                    };
-                };
+                    }
+                }
             }
             else if (!aIsPacked && yIsPacked) {
                 fixed (double* aPtr = &(a[a_offset])) {
-                    fixed (double* yPackedPtr = &(offsetYIncArray[0])) {
+                    fixed (double* yPackedPtr = &(packedY[0])) {
                         vdExp(n, aPtr, yPackedPtr);
-                    };
-                };
+                    }
+                }
             }
             else {
-                fixed (double* aPackedPtr = &(offsetAIncArray[0])) {
-                    fixed (double* yPackedPtr = &(offsetYIncArray[0])) {
+                fixed (double* aPackedPtr = &(packedA[0])) {
+                    fixed (double* yPackedPtr = &(packedY[0])) {
                         vdExp(n, aPackedPtr, yPackedPtr);
-                    };
-                };
+                    }
+                }
             }
             // The unpack must come after the kernel call so y receives the computed values.
             if (yIsPacked) {
-                fixed (double* yPackedPtr = &(offsetYIncArray[0])) {
+                fixed (double* yPackedPtr = &(packedY[0])) {
                     fixed (double* yPtr = &(y[y_offset])) {
                         vdUnpackI(n, yPackedPtr, yPtr, y_inc);
-                    };
-                };
-            };
+                    }
+                }
+            }
         }
         /// <summary>
         /// Single-precision strided exponential, following the same sequence as the double version.
         /// </summary>
         public unsafe void Exp(int n, int a_inc, int a_offset, float[] a, int y_inc, int y_offset, float[] y) {
-            var offsetAIncArray = default(float[]);
-            var offsetYIncArray = default(float[]);
-            var aIsPacked = default(bool);
-            var yIsPacked = default(bool);
-            PackStrided(n, a_inc, a_offset, a, y_inc, y_offset, y, ref offsetAIncArray, ref offsetYIncArray, out aIsPacked, out yIsPacked);
+            float[] packedA = null;
+            float[] packedY = null;
+            bool aIsPacked;
+            bool yIsPacked;
+            PackStrided(n, a_inc, a_offset, a, y_inc, y_offset, y, ref packedA, ref packedY, out aIsPacked, out yIsPacked);
             if (!aIsPacked && !yIsPacked) {
                 fixed (float* aPtr = &(a[a_offset])) {
                     fixed (float* yPtr = &(y[y_offset])) {
                         vsExp(n, aPtr, yPtr);
-                    };
-                };
+                    }
+                }
             }
             else if (aIsPacked && !yIsPacked) {
-                fixed (float* aPackedPtr = &(offsetAIncArray[0])) {
+                fixed (float* aPackedPtr = &(packedA[0])) {
                     fixed (float* yPtr = &(y[y_offset])) {
                         vsExp(n, aPackedPtr, yPtr);
-                    };
-                };
+                    }
+                }
             }
             else if (!aIsPacked && yIsPacked) {
                 fixed (float* aPtr = &(a[a_offset])) {
-                    fixed (float* yPackedPtr = &(offsetYIncArray[0])) {
+                    fixed (float* yPackedPtr = &(packedY[0])) {
                         vsExp(n, aPtr, yPackedPtr);
-                    };
-                };
+                    }
+                }
             }
             else {
-                fixed (float* aPackedPtr = &(offsetAIncArray[0])) {
-                    fixed (float* yPackedPtr = &(offsetYIncArray[0])) {
+                fixed (float* aPackedPtr = &(packedA[0])) {
+                    fixed (float* yPackedPtr = &(packedY[0])) {
                         vsExp(n, aPackedPtr, yPackedPtr);
-                    };
-                };
+                    }
+                }
             }
             if (yIsPacked) {
-                fixed (float* yPackedPtr = &(offsetYIncArray[0])) {
+                fixed (float* yPackedPtr = &(packedY[0])) {
                     fixed (float* yPtr = &(y[y_offset])) {
                         vsUnpackI(n, yPackedPtr, yPtr, y_inc);
-                    };
-                };
-            };
+                    }
+                }
+            }
         }
         /// <summary>
         /// Contiguous double complex exponential, where n elements from each offset must fit in the
@@ -393,8 +393,8 @@ namespace CenterSpace.NMath.Kernel {
             fixed (DoubleComplex* aPtr = &(a[a_offset])) {
                 fixed (DoubleComplex* yPtr = &(y[y_offset])) {
                     vzExp(n, aPtr, yPtr);
-                };
-            };
+                }
+            }
         }
         /// <summary>
         /// Contiguous single complex exponential, with the same range rule.
@@ -403,8 +403,8 @@ namespace CenterSpace.NMath.Kernel {
             fixed (FloatComplex* aPtr = &(a[a_offset])) {
                 fixed (FloatComplex* yPtr = &(y[y_offset])) {
                     vcExp(n, aPtr, yPtr);
-                };
-            };
+                }
+            }
         }
         /// <summary>
         /// Element-wise natural log over strided doubles, following the same pack, branch and
@@ -412,94 +412,94 @@ namespace CenterSpace.NMath.Kernel {
         /// the native kernel.
         /// </summary>
         public unsafe void Ln(int n, int a_inc, int a_offset, double[] a, int y_inc, int y_offset, double[] y) {
-            var offsetAIncArray = default(double[]);
-            var offsetYIncArray = default(double[]);
-            var aIsPacked = default(bool);
-            var yIsPacked = default(bool);
+            double[] packedA = null;
+            double[] packedY = null;
+            bool aIsPacked;
+            bool yIsPacked;
             // Sets the flags that select the pinned buffers below.
-            PackStrided(n, a_inc, a_offset, a, y_inc, y_offset, y, ref offsetAIncArray, ref offsetYIncArray, out aIsPacked, out yIsPacked);
+            PackStrided(n, a_inc, a_offset, a, y_inc, y_offset, y, ref packedA, ref packedY, out aIsPacked, out yIsPacked);
             if (!aIsPacked && !yIsPacked) {
                 fixed (double* aPtr = &(a[a_offset])) {
                     fixed (double* yPtr = &(y[y_offset])) {
                         vdLn(n, aPtr, yPtr);
-                    };
-                };
+                    }
+                }
             }
             else if (aIsPacked && !yIsPacked) {
-                fixed (double* aPackedPtr = &(offsetAIncArray[0])) {
+                fixed (double* aPackedPtr = &(packedA[0])) {
                     fixed (double* yPtr = &(y[y_offset])) {
                         vdLn(n, aPackedPtr, yPtr);
-                    };
-                };
+                    }
+                }
             }
             else if (!aIsPacked && yIsPacked) {
                 fixed (double* aPtr = &(a[a_offset])) {
-                    fixed (double* yPackedPtr = &(offsetYIncArray[0])) {
+                    fixed (double* yPackedPtr = &(packedY[0])) {
                         vdLn(n, aPtr, yPackedPtr);
-                    };
-                };
+                    }
+                }
             }
             else {
-                fixed (double* aPackedPtr = &(offsetAIncArray[0])) {
-                    fixed (double* yPackedPtr = &(offsetYIncArray[0])) {
+                fixed (double* aPackedPtr = &(packedA[0])) {
+                    fixed (double* yPackedPtr = &(packedY[0])) {
                         vdLn(n, aPackedPtr, yPackedPtr);
-                    };
-                };
+                    }
+                }
             }
             // The results are scattered back into y only when y was packed.
             if (yIsPacked) {
-                fixed (double* yPackedPtr = &(offsetYIncArray[0])) {
+                fixed (double* yPackedPtr = &(packedY[0])) {
                     fixed (double* yPtr = &(y[y_offset])) {
                         vdUnpackI(n, yPackedPtr, yPtr, y_inc);
-                    };
-                };
-            };
+                    }
+                }
+            }
         }
         /// <summary>
         /// Single-precision strided natural log, with the same order of steps as the double
         /// version.
         /// </summary>
         public unsafe void Ln(int n, int a_inc, int a_offset, float[] a, int y_inc, int y_offset, float[] y) {
-            var offsetAIncArray = default(float[]);
-            var offsetYIncArray = default(float[]);
-            var aIsPacked = default(bool);
-            var yIsPacked = default(bool);
-            PackStrided(n, a_inc, a_offset, a, y_inc, y_offset, y, ref offsetAIncArray, ref offsetYIncArray, out aIsPacked, out yIsPacked);
+            float[] packedA = null;
+            float[] packedY = null;
+            bool aIsPacked;
+            bool yIsPacked;
+            PackStrided(n, a_inc, a_offset, a, y_inc, y_offset, y, ref packedA, ref packedY, out aIsPacked, out yIsPacked);
             if (!aIsPacked && !yIsPacked) {
                 fixed (float* aPtr = &(a[a_offset])) {
                     fixed (float* yPtr = &(y[y_offset])) {
                         vsLn(n, aPtr, yPtr);
-                    };
-                };
+                    }
+                }
             }
             else if (aIsPacked && !yIsPacked) {
-                fixed (float* aPackedPtr = &(offsetAIncArray[0])) {
+                fixed (float* aPackedPtr = &(packedA[0])) {
                     fixed (float* yPtr = &(y[y_offset])) {
                         vsLn(n, aPackedPtr, yPtr);
-                    };
-                };
+                    }
+                }
             }
             else if (!aIsPacked && yIsPacked) {
                 fixed (float* aPtr = &(a[a_offset])) {
-                    fixed (float* yPackedPtr = &(offsetYIncArray[0])) {
+                    fixed (float* yPackedPtr = &(packedY[0])) {
                         vsLn(n, aPtr, yPackedPtr);
-                    };
-                };
+                    }
+                }
             }
             else {
-                fixed (float* aPackedPtr = &(offsetAIncArray[0])) {
-                    fixed (float* yPackedPtr = &(offsetYIncArray[0])) {
+                fixed (float* aPackedPtr = &(packedA[0])) {
+                    fixed (float* yPackedPtr = &(packedY[0])) {
                         vsLn(n, aPackedPtr, yPackedPtr);
-                    };
-                };
+                    }
+                }
             }
             if (yIsPacked) {
-                fixed (float* yPackedPtr = &(offsetYIncArray[0])) {
+                fixed (float* yPackedPtr = &(packedY[0])) {
                     fixed (float* yPtr = &(y[y_offset])) {
                         vsUnpackI(n, yPackedPtr, yPtr, y_inc);
-                    };
-                };
-            };
+                    }
+                }
+            }
         }
         /// <summary>
         /// Contiguous double complex natural log, with no stride parameter.
@@ -508,8 +508,8 @@ namespace CenterSpace.NMath.Kernel {
             fixed (DoubleComplex* aPtr = &(a[a_offset])) {
                 fixed (DoubleComplex* yPtr = &(y[y_offset])) {
                     vzLn(n, aPtr, yPtr);
-                };
-            };
+                }
+            }
         }
         /// <summary>
         /// Contiguous single complex natural log, with no stride parameter.
@@ -518,8 +518,8 @@ namespace CenterSpace.NMath.Kernel {
             fixed (FloatComplex* aPtr = &(a[a_offset])) {
                 fixed (FloatComplex* yPtr = &(y[y_offset])) {
                     vcLn(n, aPtr, yPtr);
-                };
-            };
+                }
+            }
         }
     }
 }
